@@ -1,0 +1,87 @@
+using libZPlay;
+using System.Windows.Forms;
+
+namespace AVGTOOL.Root
+{
+    class Audio
+    {
+
+        /// <summary>
+        /// Separate players let music and an effect sound at the same time.
+        /// </summary>
+        static ZPlay BgmAudio = new ZPlay();
+        static ZPlay SeAudio = new ZPlay();
+        static string BGMNAME = "";
+        //播放背景音乐调整内部音量
+        public static void BGM_Play(string path, int v)
+        {
+
+
+            // Same path as the last call only sets volume, so a running track continues instead of
+            // restarting.
+            if (BGMNAME == path)
+            {
+                BgmAudio.SetPlayerVolume(v, v);
+            }
+            else
+            {
+                if (!BgmAudio.OpenFile(path, TStreamFormat.sfAutodetect))
+                {
+                    MessageBox.Show("音乐文件格式化失败");
+
+                }
+
+                // Volume v is applied equally to left and right channels.
+                BgmAudio.SetPlayerVolume(v, v);
+
+                BgmAudio.StartPlayback();
+            }
+
+            BGMNAME = path;
+        }
+        //停止播放背景
+        public static void BGM_Stop()
+        {
+            if (BgmAudio == null) return;
+            BgmAudio.StopPlayback();
+        }
+
+        //播放音效调整内部音量
+        public static void SE_Play(string path, int v)
+        {
+           
+           
+
+            // Stopping first means a new effect always replaces the current one.
+            SE_Stop();
+
+            if (!SeAudio.OpenFile(path, TStreamFormat.sfAutodetect))
+            {
+                MessageBox.Show("音乐文件格式化失败");
+
+            }
+            SeAudio.SetPlayerVolume(v, v);
+
+            SeAudio.StartPlayback();
+
+
+        }
+        //停止播放音乐
+        public static void SE_Stop()
+        {
+            if (SeAudio == null) return;
+            SeAudio.StopPlayback();
+
+        }
+
+
+        public static void AudioOutPutMp3(string path)
+        {
+
+
+            BgmAudio.SetWaveOutFile(path, TStreamFormat.sfMp3,true);
+
+        }
+
+    }
+}
