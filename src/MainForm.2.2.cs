@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Imaging;
 using Message = AVGTOOL.Entity.Message;
+using static AVGTOOL.message.MessageCommom;
 
 namespace AVGTOOL
 {

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using AVGTOOL.Dialog._0;
-using AVGTOOL.Dialog._1;
 using AVGTOOL.Dialog._2;
-using AVGTOOL.Dialog._3;
 using AVGTOOL.Entity;
 using AVGTOOL.Other;
 using Message = AVGTOOL.Entity.Message;
@@ -17,10 +14,7 @@ namespace AVGTOOL
     public partial class MainForm : Form
     {
 
-        public MainForm()
-        {
-        }
-        public MainForm(string[] args)
+        public MainForm(string[] args) : this()
         {
             openPath = args[0];
             openpoj = true;
@@ -637,7 +631,7 @@ namespace AVGTOOL
 
             try
             {
-                path = fileName.Substring(0, fileName.LastIndexOf('\\'));
+                path = fileName.Substring(0, fileName.LastIndexOfAny(new char[] { '\\', '/' }));
                 FileStream fs = new FileStream(path + "\\Data\\project.avgdata", FileMode.Open);
                 BinaryReader r = new BinaryReader(fs);
                 byte[] temparr = new byte[fs.Length];
@@ -662,7 +656,7 @@ namespace AVGTOOL
 
                 byte[] arr = new byte[temparr.Length - iProjectInfoSize - 4];
 
-                for (int i = 0; i < (arr.Length - 1); i++)
+                for (int i = 0; i < arr.Length; i++)
                 {
                     arr[i] = temparr[iProjectInfoSize + 4 + i];
                 }

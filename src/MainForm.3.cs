@@ -7,12 +7,8 @@ using System.Windows.Forms;
 using AVGTOOL.Entity;
 
 namespace AVGTOOL{
-	public class MainForm : Form {
-		system sys;
-		public StoryInfos storyInfos;
-		public string[] projectMsg;
-		public List<page> listPage;
-		public static string path;
+	public partial class MainForm : Form {
+		public static string path = "";
 		public static string[] deploy;
 		public static bool adUnder;
 
@@ -277,7 +273,7 @@ namespace AVGTOOL{
 			try{
 				writer.Flush();
 				writer.Close();
-				stream = new FileStream(path + "\\GameData.d",FileMode.Open);
+				stream = new FileStream(pl + "\\GameData.d",FileMode.Open);
 				BinaryReader reader = new BinaryReader(stream);
 				// The CRC covers everything after the 30-byte header, so the header can be written
 				// later without changing the checksum.
@@ -291,7 +287,7 @@ namespace AVGTOOL{
 				forge.CrcAdd(bytes, bytes.Length);
 				uint hashcode = forge.CrcGet();
 
-				stream = new FileStream(path + "\\GameData.d",FileMode.Open);
+				stream = new FileStream(pl + "\\GameData.d",FileMode.Open);
 				writer = new BinaryWriter(stream);
 				writer.Seek(0, SeekOrigin.Begin);	//定位0
 				writer.Write(Encoding.UTF8.GetBytes("AVGDAT"));

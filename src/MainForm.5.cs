@@ -10,6 +10,7 @@ namespace AVGTOOL
     using System.Windows.Forms;
     using AVGTOOL.Entity;
     using AVGTOOL.Other;
+    using AVGTOOL.net66rpg.Music;
     using Message = AVGTOOL.Entity.Message;
 
     public partial class MainForm : Form
@@ -914,7 +915,7 @@ namespace AVGTOOL
         private void drawName(Graphics g, string text, int Position, int style)
         {
             SolidBrush brush = new SolidBrush(this.ms.NameColor);
-            Font font = Font.FromLogFont(new Other.LOGFONT(this.sys.NameFont, this.sys.NameSize));
+            Font font = new Font(this.sys.NameFont, this.sys.NameSize, FontStyle.Regular, GraphicsUnit.Pixel);
             // Fallback position used only if the try block fails before these are reassigned.
             int num = 0x1a9;
             int x = 10;

@@ -50,8 +50,7 @@ namespace AVGTOOL
 				 int num4 = 0;
 				 int num5 = 0;
 				 SolidBrush solidBrush = new SolidBrush(sys.FontColor);
-				 AVGTOOL.Other.LOGFONT logFont = new AVGTOOL.Other.LOGFONT(sys.FontName, sys.FontSize);
-				 Font font = Font.FromLogFont(logFont);
+				 Font font = new Font(sys.FontName, sys.FontSize, FontStyle.Regular, GraphicsUnit.Pixel);
 				 for (int i = 0; i < array.Length; i++)
 				 {
 					 string text2 = array[i].ToString();

@@ -10,11 +10,8 @@ using System.Media;
 using System.Security.Cryptography;
 using AVGTOOL.Entity;
 using Libwhisper;
-using Libwhisper.Variable;
-using Libwhisper.Message;
 using Libwhisper.Interchange;
 using ICSharpCode.SharpZipLib.Zip;
-using Libwhisper.TextDisplay;
 using Message = AVGTOOL.Entity.Message;
 
 namespace AVGTOOL

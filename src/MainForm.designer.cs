@@ -12,6 +12,7 @@ using AVGTOOL.Dialog;
 using AVGTOOL.Other;
 using AVGTOOL.Root;
 using ICSharpCode.SharpZipLib.Zip;
+using static AVGTOOL.message.MessageCommom;
 
 namespace AVGTOOL
 {
@@ -355,6 +356,21 @@ namespace AVGTOOL
         }
         void startStoryGame()
         {
+            // 运行所选节点所在的章节：章节节点本身，或段落节点的父节点
+            TreeNode node = MaintreeView.SelectedNode;
+            if (node == null || node.Level < 1)
+            {
+                return;
+            }
+            StoryNode chapter = (StoryNode)(node.Level == 1 ? node : node.Parent);
+            for (int i = 0; i < storyInfos.List.Count; i++)
+            {
+                if (chapter.storyId == (int)storyInfos.List[i]["id"])
+                {
+                    StoryGameStart(1, i);
+                    return;
+                }
+            }
         }
         private void 运行游戏ToolStripMenuItem_Click(object sender, EventArgs e)
         {

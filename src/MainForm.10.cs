@@ -1,0 +1,2 @@
+// SKELETON
+namespace AVGTOOL { public partial class MainForm { private void InitializeComponent() { } } }
