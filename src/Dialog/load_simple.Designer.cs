@@ -127,7 +127,7 @@ namespace AVGTOOL.Dialog
             string appPath = Application.StartupPath;
             foreach ( string f in Directory.GetFiles( appPath + "\\Data\\" ) )
             {
-                string[] tt = f.Split( '\\' );
+                string[] tt = f.Split( '\\', '/' );
                 string fileName = tt[ tt.Length - 1 ];
                 newObjWin.CopyFile( f , address + "\\" + fileName , 1024 );
             }
@@ -136,21 +136,21 @@ namespace AVGTOOL.Dialog
             //UI
             foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\" + this.uiSelect + "\\Buttons" ) )
             {
-                string[] tt = f.Split( '\\' );
+                string[] tt = f.Split( '\\', '/' );
                 string fileName = tt[ tt.Length - 1 ];
                 newObjWin.CopyFile( f , address + "\\Graphics\\Buttons\\" + fileName , 1024 );
             }
             progressBar1.Value += 10;
             foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\" + this.uiSelect + "\\System" ) )
             {
-                string[] tt = f.Split( '\\' );
+                string[] tt = f.Split( '\\', '/' );
                 string fileName = tt[ tt.Length - 1 ];
                 newObjWin.CopyFile( f , address + "\\Graphics\\System\\" + fileName , 1024 );
             }
             progressBar1.Value += 10;
             foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\" + this.uiSelect + "\\UI" ) )
             {
-                string[] tt = f.Split( '\\' );
+                string[] tt = f.Split( '\\', '/' );
                 string fileName = tt[ tt.Length - 1 ];
                 newObjWin.CopyFile( f , address + "\\Graphics\\UI\\" + fileName , 1024 );
             }
@@ -161,7 +161,7 @@ namespace AVGTOOL.Dialog
             {
                 foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\Background" ) )
                 {
-                    string[] tt = f.Split( '\\' );
+                    string[] tt = f.Split( '\\', '/' );
                     string fileName = tt[ tt.Length - 1 ];
                     newObjWin.CopyFile( f , address + "\\Graphics\\Background\\" + fileName , 1024 );
                 }
@@ -173,7 +173,7 @@ namespace AVGTOOL.Dialog
             {
                 foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\Figure" ) )
                 {
-                    string[] tt = f.Split( '\\' );
+                    string[] tt = f.Split( '\\', '/' );
                     string fileName = tt[ tt.Length - 1 ];
                     newObjWin.CopyFile( f , address + "\\Graphics\\Figure\\" + fileName , 1024 );
                 }
@@ -185,7 +185,7 @@ namespace AVGTOOL.Dialog
             {
                 foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\SE" ) )
                 {
-                    string[] tt = f.Split( '\\' );
+                    string[] tt = f.Split( '\\', '/' );
                     string fileName = tt[ tt.Length - 1 ];
                     newObjWin.CopyFile( f , address + "\\Audio\\SE\\" + fileName , 1024 );
                 }
@@ -197,7 +197,7 @@ namespace AVGTOOL.Dialog
             {
                 foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\BGM" ) )
                 {
-                    string[] tt = f.Split( '\\' );
+                    string[] tt = f.Split( '\\', '/' );
                     string fileName = tt[ tt.Length - 1 ];
                     newObjWin.CopyFile( f , address + "\\Audio\\BGM\\" + fileName , 1024 );
                 }

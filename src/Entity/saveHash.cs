@@ -6,7 +6,7 @@ namespace AVGTOOL.Entity
 {
     /// <summary>
     /// 工程对象仓库：按名称保存 System、StoryInfos 和 "page"+id 等对象。
-    /// 新建时已带有默认的 System 和只含一个章节、一个段落（第1段，id 0）的 StoryInfos。
+    /// 新建时已带有默认的 System、只含一个章节、一个段落（第1段，id 0）的 StoryInfos 及该段落。
     /// </summary>
     [Serializable]
     public class saveHash
@@ -28,6 +28,9 @@ namespace AVGTOOL.Entity
             StoryInfos storyInfos = new StoryInfos();
             storyInfos.List.Add(storyInfo);
             saveObject("StoryInfos", storyInfos);
+            page first = new page();
+            first.Name = "第1段";
+            saveObject("page0", first);
         }
 
         public void saveObject(string name, object obj)

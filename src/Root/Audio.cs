@@ -44,6 +44,7 @@ namespace AVGTOOL.Root
         {
             if (BgmAudio == null) return;
             BgmAudio.StopPlayback();
+            BGMNAME = "";
         }
 
         //播放音效调整内部音量

@@ -41,7 +41,8 @@ namespace AVGTOOL.Tests
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
-                if (!form.Visible || !form.Modal || handled.Contains(form))
+                // load_simple makes the project and closes itself
+                if (!form.Visible || !form.Modal || handled.Contains(form) || form.GetType().Name == "load_simple")
                 {
                     continue;
                 }
@@ -61,7 +62,15 @@ namespace AVGTOOL.Tests
                 }
                 Action<Form> handler = handlers[index].Value;
                 handlers.RemoveAt(index);
-                handler(form);
+                // A timer does not tick again while its Tick runs: another one answers the
+                // windows that the handler opens.
+                using (Timer nested = new Timer { Interval = 30 })
+                {
+                    nested.Tick += Tick;
+                    nested.Start();
+                    handler(form);
+                    nested.Stop();
+                }
                 if (form.Visible)
                 {
                     form.Close();
