@@ -259,7 +259,7 @@ namespace AVGTOOL
                             storyInfos.List.RemoveAt(i);
                         }
                     }
-                    MaintreeView.Nodes.Remove(selNode);
+                    selNode.Remove();
                 }
             }
 
@@ -289,7 +289,7 @@ namespace AVGTOOL
                         }
                     }
 
-                    MaintreeView.Nodes.Remove(selNode);
+                    selNode.Remove();
                 }
             }
         }

@@ -60,7 +60,7 @@ namespace AVGTOOL.Tests
 
         public void Click(string item)
         {
-            object control = Form.GetType().GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Form);
+            object control = Form.GetType().GetField(item, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(Form);
             if (control is ToolStripItem)
             {
                 ((ToolStripItem)control).PerformClick();
