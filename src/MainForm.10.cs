@@ -292,7 +292,6 @@ namespace AVGTOOL
                 addCms_b3 = menu("添加3", null) });
             eventListPanel.Dock = DockStyle.Fill;
             eventListPanel.BackColor = Color.White;
-            eventListPanel.BorderStyle = BorderStyle.FixedSingle;
             eventListPanel.ContextMenuStrip = MessageMenuStrip;
             eventListPanel.Name = "eventListPanel";
             eventListPanel.PreviewKeyDown += eventListPanel_PreviewKeyDown;

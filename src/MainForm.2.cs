@@ -320,7 +320,7 @@ namespace AVGTOOL
             get { return listEvent; }
             set { listEvent = value; }
         }
-        public string[] projectMsg = new string[6];
+        public string[] projectMsg = new string[] { "", "", "", "", "", "" };
 
         bool saveIng = true;//工程保存状态
 

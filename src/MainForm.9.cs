@@ -101,8 +101,10 @@ namespace AVGTOOL
 
         private void toolStripButton7_Click(object sender, EventArgs e)
         {
-            activationWin activation = new activationWin(this);
-            activation.ShowDialog();
+            using (activationWin activation = new activationWin(this))
+            {
+                activation.ShowDialog();
+            }
         }
 
         /// <summary>
@@ -206,12 +208,16 @@ namespace AVGTOOL
                 return;
             }
             ms.sgWeather = TQcomboBox1.SelectedIndex - 1;
-            try
+            // editEvenAll 没有天气一项：多选时不改动已保存的事件
+            if (selectListNum.Count == 1)
             {
-                editEvent(selectListNum[0], ms);
-            }
-            catch
-            {
+                try
+                {
+                    editEvent(selectListNum[0], ms);
+                }
+                catch
+                {
+                }
             }
         }
 

@@ -75,9 +75,13 @@ namespace AVGTOOL.Tests
         public void Dispose()
         {
             Ui.Set(Form, "saveIng", true);
+            Ui.DisposeDialogs();
             Form.Dispose();
             MainForm.path = "";
             MainForm.save_hash = new saveHash();
+            // Pictures are finalized while GDI+ is still up, not when the runner exits.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
         }
     }
 }

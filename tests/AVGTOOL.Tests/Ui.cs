@@ -31,6 +31,19 @@ namespace AVGTOOL.Tests
             }
         }
 
+        /// <summary>
+        /// Disposes the dialogs that were shown, as their finalizers would fail once their
+        /// owner is gone.
+        /// </summary>
+        public static void DisposeDialogs()
+        {
+            foreach (Form form in handled)
+            {
+                form.Dispose();
+            }
+            handled.Clear();
+        }
+
         /// <summary>The next dialog of type T gets this handler, which fills it and closes it.</summary>
         public static void Expect<T>(Action<T> handler) where T : Form
         {
@@ -41,12 +54,16 @@ namespace AVGTOOL.Tests
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
-                // load_simple makes the project and closes itself
-                if (!form.Visible || !form.Modal || handled.Contains(form) || form.GetType().Name == "load_simple")
+                if (!form.Visible || !form.Modal || handled.Contains(form))
                 {
                     continue;
                 }
                 handled.Add(form);
+                // load_simple makes the project and closes itself
+                if (form.GetType().Name == "load_simple")
+                {
+                    continue;
+                }
                 if (form.GetType().Name == "MessageBoxForm")
                 {
                     Messages.Add(MessageText(form));
