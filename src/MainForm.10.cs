@@ -148,11 +148,12 @@ namespace AVGTOOL
             MaintreeView.Name = "MaintreeView";
             MaintreeView.AfterSelect += MaintreeView_AfterSelect;
             // 右键点击的节点即为菜单操作的节点
-            MaintreeView.NodeMouseClick += delegate (object sender, TreeNodeMouseClickEventArgs e)
+            MaintreeView.MouseDown += delegate (object sender, MouseEventArgs e)
             {
-                if (e.Button == MouseButtons.Right)
+                TreeNode node = MaintreeView.GetNodeAt(e.X, e.Y);
+                if (e.Button == MouseButtons.Right && node != null)
                 {
-                    MaintreeView.SelectedNode = e.Node;
+                    MaintreeView.SelectedNode = node;
                 }
             };
             label1.Dock = DockStyle.Fill;
