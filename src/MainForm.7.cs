@@ -305,8 +305,9 @@ namespace AVGTOOL
             }
             if (e.KeyCode == Keys.Insert)
             {
-                // A blank entry is inserted at the anchor in selectListNum[0].
-                insertEvent(selectListNum[0], new Message());
+                // A blank entry is inserted at the anchor, or appended when nothing is selected,
+                // as the menu's insert item does.
+                toolStripMenuItem6_Click(sender, e);
             }
         }//事件列表的热键设置
         private void splitContainer1_Enter(object sender, EventArgs e)
