@@ -85,7 +85,16 @@ namespace AVGTOOL.Tests
                 {
                     nested.Tick += Tick;
                     nested.Start();
-                    handler(form);
+                    try
+                    {
+                        handler(form);
+                    }
+                    catch (Exception e2)
+                    {
+                        // Recorded rather than thrown, so a failing handler ends the test
+                        // instead of leaving the dialog open.
+                        Messages.Add("handler failed: " + e2.Message);
+                    }
                     nested.Stop();
                 }
                 if (form.Visible)
