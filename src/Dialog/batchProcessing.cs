@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using AVGTOOL.Root;
 
 namespace AVGTOOL.Dialog
 {
@@ -189,7 +190,7 @@ namespace AVGTOOL.Dialog
 			InitializeComponent();
 			this.form = form;
 			comboBox1.Items.Add("(无)");
-			comboBox1.Items.AddRange(fileNames(MainForm.path + "\\Graphics\\Background"));
+			comboBox1.Items.AddRange(FileClass.FileNames(MainForm.path + "\\Graphics\\Background"));
 			comboBox1.SelectedIndex = 0;
 		}
 
@@ -197,24 +198,6 @@ namespace AVGTOOL.Dialog
 		{
 			Left = form.Left + (form.Width - Width) / 2;
 			Top = form.Top + (form.Height - Height) / 2;
-		}
-
-		/// <summary>
-		/// 文件夹中的文件名
-		/// </summary>
-		private static string[] fileNames(string dir)
-		{
-			if (!Directory.Exists(dir))
-			{
-				return new string[0];
-			}
-			string[] files = Directory.GetFiles(dir);
-			for (int i = 0; i < files.Length; i++)
-			{
-				files[i] = Path.GetFileName(files[i].Replace('\\', '/'));
-			}
-			Array.Sort(files);
-			return files;
 		}
 
 		/// <summary>
@@ -250,7 +233,7 @@ namespace AVGTOOL.Dialog
 		{
 			List<string> names = new List<string>();
 			parse(names, new List<string>());
-			string[] figures = fileNames(MainForm.path + "\\Graphics\\Figure");
+			string[] figures = FileClass.FileNames(MainForm.path + "\\Graphics\\Figure");
 			Dictionary<string, ComboBox> old = figureBoxes;
 			figureBoxes = new Dictionary<string, ComboBox>();
 			panel1.Controls.Clear();

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using AVGTOOL.Root;
 
 namespace AVGTOOL.Dialog
 {
@@ -173,20 +174,7 @@ namespace AVGTOOL.Dialog
 
 			dir = MainForm.path + (type == 1 ? "\\Graphics\\Figure" : "\\Graphics\\Background");
 			listBox1.Items.Add("(无)");
-			string[] names = new string[0];
-			try
-			{
-				string[] files = Directory.GetFiles(dir);
-				names = new string[files.Length];
-				for (int i = 0; i < files.Length; i++)
-				{
-					names[i] = Path.GetFileName(files[i].Replace('\\', '/'));
-				}
-				Array.Sort(names, StringComparer.OrdinalIgnoreCase);
-			}
-			catch
-			{
-			}
+			string[] names = FileClass.FileNames(dir);
 			foreach (string n in names)
 			{
 				string ext = Path.GetExtension(n).ToLower();

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using AVGTOOL.Root;
 
 namespace AVGTOOL.Dialog
 {
@@ -165,17 +166,7 @@ namespace AVGTOOL.Dialog
 		{
 			clearPreview();
 			listBox2.Items.Clear();
-			string dir = folder();
-			if (Directory.Exists(dir))
-			{
-				string[] files = Directory.GetFiles(dir);
-				for (int i = 0; i < files.Length; i++)
-				{
-					files[i] = Path.GetFileName(files[i].Replace('\\', '/'));
-				}
-				Array.Sort(files);
-				listBox2.Items.AddRange(files);
-			}
+			listBox2.Items.AddRange(FileClass.FileNames(folder()));
 			if (select != null)
 			{
 				listBox2.SelectedItem = select;
@@ -219,23 +210,36 @@ namespace AVGTOOL.Dialog
 		/// </summary>
 		private void button1_Click(object sender, EventArgs e)
 		{
-			OpenFileDialog dialog = new OpenFileDialog();
-			dialog.Title = "导入图片";
-			dialog.Filter = "图片文件(*.png;*.jpg;*.bmp;*.gif)|*.png;*.jpg;*.jpeg;*.bmp;*.gif|所有文件(*.*)|*.*";
-			if (dialog.ShowDialog() == DialogResult.OK)
+			string name = importFile(folder(), "导入图片", "图片文件(*.png;*.jpg;*.bmp;*.gif)|*.png;*.jpg;*.jpeg;*.bmp;*.gif|所有文件(*.*)|*.*", clearPreview);
+			if (name != null)
 			{
-				string name = Path.GetFileName(dialog.FileName.Replace('\\', '/'));
-				string to = folder() + "\\" + name;
-				if (File.Exists(to) && MessageBox.Show("文件 " + name + " 已存在，是否覆盖？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
-				{
-					dialog.Dispose();
-					return;
-				}
-				clearPreview();
-				newObjWin.CopyFile(dialog.FileName, to, 1024);
 				refreshFiles(name);
 			}
-			dialog.Dispose();
+		}
+
+		/// <summary>
+		/// 选择一个文件复制到 dir（已存在时先询问）；release 释放正在使用的文件。返回导入的文件名，取消时为 null
+		/// </summary>
+		internal static string importFile(string dir, string title, string filter, Action release)
+		{
+			using (OpenFileDialog dialog = new OpenFileDialog())
+			{
+				dialog.Title = title;
+				dialog.Filter = filter;
+				if (dialog.ShowDialog() != DialogResult.OK)
+				{
+					return null;
+				}
+				string name = Path.GetFileName(dialog.FileName.Replace('\\', '/'));
+				string to = dir + "\\" + name;
+				if (File.Exists(to) && MessageBox.Show("文件 " + name + " 已存在，是否覆盖？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
+				{
+					return null;
+				}
+				release();
+				newObjWin.CopyFile(dialog.FileName, to, 1024);
+				return name;
+			}
 		}
 
 		/// <summary>
@@ -243,26 +247,36 @@ namespace AVGTOOL.Dialog
 		/// </summary>
 		private void button2_Click(object sender, EventArgs e)
 		{
-			if (listBox2.SelectedItem == null)
+			if (deleteFile(folder(), (string)listBox2.SelectedItem, clearPreview))
+			{
+				refreshFiles(null);
+			}
+		}
+
+		/// <summary>
+		/// 询问后删除 dir 中的 name；release 释放正在使用的文件。返回是否询问过并尝试了删除
+		/// </summary>
+		internal static bool deleteFile(string dir, string name, Action release)
+		{
+			if (name == null)
 			{
 				MessageBox.Show("请选择要删除的文件", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-				return;
+				return false;
 			}
-			string name = (string)listBox2.SelectedItem;
 			if (MessageBox.Show("确定要删除 " + name + " 吗？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
 			{
-				return;
+				return false;
 			}
-			clearPreview();
+			release();
 			try
 			{
-				File.Delete(folder() + "\\" + name);
+				File.Delete(dir + "\\" + name);
 			}
 			catch (Exception ex)
 			{
 				MessageBox.Show("删除失败：" + ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
-			refreshFiles(null);
+			return true;
 		}
 
 		private void button3_Click(object sender, EventArgs e)

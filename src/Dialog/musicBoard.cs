@@ -166,17 +166,7 @@ namespace AVGTOOL.Dialog
 		private void refreshFiles(string select)
 		{
 			listBox2.Items.Clear();
-			string dir = folder();
-			if (Directory.Exists(dir))
-			{
-				string[] files = Directory.GetFiles(dir);
-				for (int i = 0; i < files.Length; i++)
-				{
-					files[i] = Path.GetFileName(files[i].Replace('\\', '/'));
-				}
-				Array.Sort(files);
-				listBox2.Items.AddRange(files);
-			}
+			listBox2.Items.AddRange(FileClass.FileNames(folder()));
 			if (select != null)
 			{
 				listBox2.SelectedItem = select;
@@ -225,23 +215,11 @@ namespace AVGTOOL.Dialog
 		/// </summary>
 		private void button3_Click(object sender, EventArgs e)
 		{
-			OpenFileDialog dialog = new OpenFileDialog();
-			dialog.Title = "导入声音";
-			dialog.Filter = "声音文件(*.wav;*.mp3;*.ogg;*.mid)|*.wav;*.mp3;*.ogg;*.mid|所有文件(*.*)|*.*";
-			if (dialog.ShowDialog() == DialogResult.OK)
+			string name = imageBoard.importFile(folder(), "导入声音", "声音文件(*.wav;*.mp3;*.ogg;*.mid)|*.wav;*.mp3;*.ogg;*.mid|所有文件(*.*)|*.*", stop);
+			if (name != null)
 			{
-				string name = Path.GetFileName(dialog.FileName.Replace('\\', '/'));
-				string to = folder() + "\\" + name;
-				if (File.Exists(to) && MessageBox.Show("文件 " + name + " 已存在，是否覆盖？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
-				{
-					dialog.Dispose();
-					return;
-				}
-				stop();
-				newObjWin.CopyFile(dialog.FileName, to, 1024);
 				refreshFiles(name);
 			}
-			dialog.Dispose();
 		}
 
 		/// <summary>
@@ -249,26 +227,10 @@ namespace AVGTOOL.Dialog
 		/// </summary>
 		private void button4_Click(object sender, EventArgs e)
 		{
-			if (listBox2.SelectedItem == null)
+			if (imageBoard.deleteFile(folder(), (string)listBox2.SelectedItem, stop))
 			{
-				MessageBox.Show("请选择要删除的文件", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-				return;
+				refreshFiles(null);
 			}
-			string name = (string)listBox2.SelectedItem;
-			if (MessageBox.Show("确定要删除 " + name + " 吗？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK)
-			{
-				return;
-			}
-			stop();
-			try
-			{
-				File.Delete(folder() + "\\" + name);
-			}
-			catch (Exception ex)
-			{
-				MessageBox.Show("删除失败：" + ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-			}
-			refreshFiles(null);
 		}
 
 		private void button5_Click(object sender, EventArgs e)

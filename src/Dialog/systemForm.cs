@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using AVGTOOL.Root;
 using AVGTOOL.Entity;
 
 namespace AVGTOOL.Dialog
@@ -357,15 +358,7 @@ namespace AVGTOOL.Dialog
 			{
 				box.Items.Add("");
 			}
-			if (Directory.Exists(dir))
-			{
-				string[] files = Directory.GetFiles(dir);
-				Array.Sort(files);
-				foreach (string f in files)
-				{
-					box.Items.Add(Path.GetFileName(f.Replace('\\', '/')));
-				}
-			}
+			box.Items.AddRange(FileClass.FileNames(dir));
 			value = value ?? "";
 			if (!box.Items.Contains(value) && (value != "" || withEmpty))
 			{

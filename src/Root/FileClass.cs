@@ -32,6 +32,22 @@ namespace AVGTOOL.Root
             return size;
         }
 
+        //获取指定文件夹中的文件名，按名称排序；文件夹不存在时为空
+        public static string[] FileNames(string dirPath)
+        {
+            if (!Directory.Exists(dirPath))
+            {
+                return new string[0];
+            }
+            string[] files = Directory.GetFiles(dirPath);
+            for (int i = 0; i < files.Length; i++)
+            {
+                files[i] = Path.GetFileName(files[i].Replace('\\', '/'));
+            }
+            System.Array.Sort(files, System.StringComparer.OrdinalIgnoreCase);
+            return files;
+        }
+
 
 
 

@@ -41,7 +41,8 @@ namespace AVGTOOL.Tests
             {
                 editor.Add("小明", "你好\\n世界");
                 editor.Add("", "旁白");
-                editor.Call("saveObj");
+                // the autosave timer saves through the same path as 保存
+                editor.Call("timer1_Tick", editor.Form, System.EventArgs.Empty);
                 string project = editor.Dir + "/avgEditor.avgmaker";
 
                 using (Editor second = new Editor(false))

@@ -166,20 +166,7 @@ namespace AVGTOOL.net66rpg.Music
 
 			listBox1.Items.Add("(不变)");
 			listBox1.Items.Add("(静音)");
-			string[] names = new string[0];
-			try
-			{
-				string[] files = Directory.GetFiles(MainForm.path + "\\" + dir);
-				names = new string[files.Length];
-				for (int i = 0; i < files.Length; i++)
-				{
-					names[i] = Path.GetFileName(files[i].Replace('\\', '/'));
-				}
-				Array.Sort(names, StringComparer.OrdinalIgnoreCase);
-			}
-			catch
-			{
-			}
+			string[] names = FileClass.FileNames(MainForm.path + "\\" + dir);
 			listBox1.Items.AddRange(names);
 
 			int index = 0;
