@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -33,22 +34,28 @@ namespace AVGTOOL.Tests
         {
             string dir = Path.Combine(Path.GetTempPath(), "starter" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            string script = Path.Combine(dir, "open.sh");
-            string marker = Path.Combine(dir, "opened");
-            File.WriteAllText(script, "#!/bin/sh\necho opened > '" + marker + "'\n");
-            Process.Start("chmod", "+x '" + script + "'").WaitForExit();
-            Process starter = Process.Start(new ProcessStartInfo("mono", "starter.exe '" + Path.Combine(dir, "missing.sh") + "' '" + script + "'")
+            string log = Path.Combine(dir, "xdg-open.log");
+            string[] documents = { Path.Combine(dir, "notes.txt"), Path.Combine(dir, "picture.png") };
+            foreach (string document in documents)
+            {
+                File.WriteAllText(document, "");
+            }
+            ProcessStartInfo info = new ProcessStartInfo("mono", "starter.exe '" + documents[0] + "' '" + Path.Combine(dir, "missing.txt") + "' '" + documents[1] + "'")
             {
                 UseShellExecute = false,
                 WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory
-            });
+            };
+            // The desktop's opener is the stand-in, which writes what it was asked to open to the log.
+            info.EnvironmentVariables["PATH"] = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/bin")) + ":" + Environment.GetEnvironmentVariable("PATH");
+            info.EnvironmentVariables["XDG_OPEN_LOG"] = log;
+            Process starter = Process.Start(info);
             starter.WaitForExit();
-            for (int i = 0; i < 50 && !File.Exists(marker); i++)
+            for (int i = 0; i < 50 && (!File.Exists(log) || File.ReadAllLines(log).Length < 2); i++)
             {
                 System.Threading.Thread.Sleep(100);
             }
             Assert.Equal(0, starter.ExitCode);
-            Assert.True(File.Exists(marker));
+            Assert.Equal(documents.Select(d => "xdg-open: " + d), File.ReadAllLines(log).OrderBy(l => l.Contains("picture")));
         }
     }
 }
