@@ -272,15 +272,15 @@ namespace AVGTOOL
         {
             batchProcessing batch = new batchProcessing(this);
             batch.ShowDialog();
-            try
-            {
-                // -1 is the value used elsewhere for "no event selected". An empty selection list
-                // throws here and is ignored.
-                selectListNum[0] = -1;
-            }
-            catch { }
             if (batch.ok)
             {
+                try
+                {
+                    // -1 is the value used elsewhere for "no event selected". An empty selection
+                    // list throws here and is ignored.
+                    selectListNum[0] = -1;
+                }
+                catch { }
                 // One Message is reused for every line. Each entry is deep-copied before it is
                 // added, so later iterations do not alter entries already added.
                 Message ms2 = new Message();
@@ -340,6 +340,7 @@ namespace AVGTOOL
         /// </summary>
         private void showFindWindows()
         {
+            seekIng = true;
             findWindow findW = new findWindow(this);
             findW.ShowDialog();
             eventListPanel.select = false;
@@ -426,6 +427,7 @@ namespace AVGTOOL
                 // directly in listPage.
                 listEvent = (List<Message>)DeepCopy(listPage[choosePage].List);
                 updateEventList();
+                selectEventPanl(selectListNum.Count > 0 ? selectListNum[0] : -1);
             }
             // The summary is shown even when nothing was replaced.
             System.Media.SystemSounds.Hand.Play();

@@ -436,7 +436,7 @@ namespace AVGTOOL
 
 		 private void Insertbutton_Click(object sender, EventArgs e)
 		 {
-			 insertEvent(selectListNum[0], ms);
+			 insertEvent(selectListNum.Count > 0 ? selectListNum[0] : -1, ms);
 		 }
 
 		 private void setupEvent_Click(object sender, EventArgs e)
@@ -860,6 +860,7 @@ namespace AVGTOOL
 					 eventListPanel.AutoScrollPosition = new Point(0, epList.Top);
 				 }
 				 MainpictureBox.Refresh();
+				 weatherChange = false;
 				 return;
 			 }
 			 else
@@ -990,6 +991,7 @@ namespace AVGTOOL
 						 }
 					 }
 					 MainpictureBox.Refresh();
+					 weatherChange = false;
 					 return;
 				 }
 			 }

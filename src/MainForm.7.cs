@@ -413,14 +413,15 @@ namespace AVGTOOL
             }//先检测是否超出二进制文件的设定条数
             Message ls;
             // The scene comes from the entry before the anchor. With anchor -1 it is the last
-            // entry, and with anchor 0 it is the entry at 0, which will follow the pasted ones.
+            // entry (a blank Message in an empty list), and with anchor 0 it is the entry at 0,
+            // which will follow the pasted ones.
             if (selectListNum[0] > 0)
             {
                 ls = (Message)DeepCopy(listEvent[selectListNum[0] - 1]);
             }
             else if (selectListNum[0] == -1)
             {
-                ls = (Message)DeepCopy(listEvent[listEvent.Count - 1]);
+                ls = listEvent.Count > 0 ? (Message)DeepCopy(listEvent[listEvent.Count - 1]) : new Message();
             }
             else
             {

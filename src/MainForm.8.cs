@@ -260,6 +260,7 @@ namespace AVGTOOL
                         }
                     }
                     selNode.Remove();
+                    selectNode();
                 }
             }
 
@@ -290,6 +291,7 @@ namespace AVGTOOL
                     }
 
                     selNode.Remove();
+                    selectNode();
                 }
             }
         }

@@ -326,6 +326,21 @@ namespace AVGTOOL.Tests
             }
         }
 
+        [Fact]
+        public void WeatherSpeedAndWaitChosenInAnEmptySegmentReachItsFirstEvent()
+        {
+            using (Editor editor = new Editor())
+            {
+                Ui.Get<ComboBox>(editor.Form, "TQcomboBox1").SelectedIndex = 3;
+                Ui.Get<ComboBox>(editor.Form, "YScomboBox2").SelectedIndex = 5;
+                Ui.Get<NumericUpDown>(editor.Form, "WaitnumericUpDown1").Value = 12;
+                editor.Add("甲", "一");
+                Assert.Equal(2, editor.Events[0].sgWeather);
+                Assert.Equal(4, editor.Events[0].sgSpeed);
+                Assert.Equal(12, editor.Events[0].Wait);
+            }
+        }
+
         /// <summary>The ink of drawText on black: the bounds of the pixels that match.</summary>
         private static Rectangle Ink(Editor editor, string text, Func<Color, bool> match)
         {

@@ -98,6 +98,35 @@ namespace AVGTOOL.Tests
         }
 
         [Fact]
+        public void InsertButtonWithNothingSelectedAppendsTheComposedEvent()
+        {
+            using (Editor editor = new Editor())
+            {
+                Assert.Empty(editor.Selection);
+                editor.Current.sgText = "新的";
+                editor.Click("button6");
+                AssertInStep(editor, "新的");
+            }
+        }
+
+        [Fact]
+        public void DeletingTheOpenSegmentOpensARemainingOne()
+        {
+            using (Editor editor = new Editor())
+            {
+                TreeNode chapter = editor.Tree.Nodes[0].Nodes[0];
+                TreeMenu(editor, chapter, "新建", "第2段");
+                editor.Add("乙", "二");
+                TreeMenu(editor, editor.Tree.SelectedNode, "删除");
+                Assert.Same(chapter.Nodes[0], editor.Tree.SelectedNode);
+                Assert.Equal(0, editor.Page);
+                Assert.Equal("[章节：第1章][剧情：第1段][共有对话：0段]", Ui.Get<Label>(editor.Form, "label1").Text);
+                editor.Click("toolStripMenuItem6");
+                AssertInStep(editor, "");
+            }
+        }
+
+        [Fact]
         public void CopyPasteAndSmartPaste()
         {
             using (Editor editor = new Editor())
@@ -128,6 +157,24 @@ namespace AVGTOOL.Tests
                 Assert.Equal("background.png", pasted.sgBackgroundPic[1]);
                 Assert.Equal("figure.png", pasted.sgFigurePic[0]);
                 Assert.Equal(4, editor.Form.listPage[editor.Page].List.Count);
+            }
+        }
+
+        [Fact]
+        public void SmartPasteIntoAnEmptySegmentTakesABlankScene()
+        {
+            using (Editor editor = new Editor())
+            {
+                editor.Current.sgBackgroundPic[1] = "background.png";
+                editor.Add("甲", "一");
+                editor.Call("selectEventPanl", 0);
+                editor.Click("toolStripMenuItem1");
+                TreeMenu(editor, editor.Tree.Nodes[0].Nodes[0], "新建", "第2段");
+                editor.Call("eventPanlClick2", Ui.Get<eventPanel>(editor.Form, "epList"), new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                editor.Click("智能粘贴ToolStripMenuItem");
+                AssertInStep(editor, "一");
+                Assert.Equal("甲", editor.Events[0].Name);
+                Assert.Equal("", editor.Events[0].sgBackgroundPic[1]);
             }
         }
 

@@ -75,6 +75,20 @@ namespace AVGTOOL.Tests
         }
 
         [Fact]
+        public void CancelledBatchImportKeepsTheSelectedEventEditable()
+        {
+            using (Editor editor = new Editor())
+            {
+                editor.Add("甲", "一");
+                editor.Call("selectEventPanl", 0);
+                Ui.Expect<batchProcessing>(w => Ui.Get<Button>(w, "button2").PerformClick());
+                editor.Click("toolStripButton3");
+                Ui.Get<NumericUpDown>(editor.Form, "WaitnumericUpDown1").Value = 12;
+                Assert.Equal(12, editor.Events[0].Wait);
+            }
+        }
+
+        [Fact]
         public void FindInAllSegmentsGoesToTheSegmentAndEvent()
         {
             using (Editor editor = new Editor())
@@ -111,6 +125,46 @@ namespace AVGTOOL.Tests
                 Assert.Equal(1, editor.Page);
                 Assert.Equal(1, editor.Selection[0]);
                 Assert.Equal("藏着钥匙的话", editor.Current.sgText);
+            }
+        }
+
+        [Fact]
+        public void FindGoesToAHitBelowTheVisibleRows()
+        {
+            using (Editor editor = new Editor())
+            {
+                Ui.Set(editor.Form, "listEvent", Enumerable.Range(0, 20).Select(i => new Message { sgText = i == 19 ? "钥匙" : "话" }).ToList());
+                editor.Call("updateEventList");
+                Ui.Expect<findWindow>(w =>
+                {
+                    Ui.Get<TextBox>(w, "textBox1").Text = "钥匙";
+                    Ui.Get<Button>(w, "button1").PerformClick();
+                    Ui.Get<Button>(w, "button2").PerformClick();
+                    Ui.Get<Button>(w, "button3").PerformClick();
+                });
+                editor.Click("toolStripButton5");
+                Assert.Equal(new[] { 19 }, editor.Selection);
+                Assert.InRange(editor.Rows[19].Top, 0, Ui.Get<Control>(editor.Form, "eventListPanel").ClientSize.Height - 70);
+            }
+        }
+
+        [Fact]
+        public void ReplaceReloadsTheSelectedEventIntoTheEditor()
+        {
+            using (Editor editor = new Editor())
+            {
+                editor.Add("", "Hello there");
+                editor.Call("selectEventPanl", 0);
+                Ui.Expect<replaceWindow>(w =>
+                {
+                    Ui.Get<TextBox>(w, "textBox1").Text = "Hello";
+                    Ui.Get<TextBox>(w, "textBox2").Text = "Howdy";
+                    Ui.Get<Button>(w, "button1").PerformClick();
+                });
+                editor.Click("toolStripButton6");
+                Assert.Equal("Howdy there", editor.Current.sgText);
+                Ui.Get<NumericUpDown>(editor.Form, "WaitnumericUpDown1").Value = 12;
+                Assert.Equal("Howdy there", editor.Events[0].sgText);
             }
         }
 
