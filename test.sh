@@ -5,4 +5,6 @@ set -eo pipefail
 cd "$(dirname "$0")"
 dotnet build tests/AVGTOOL.Tests -c Release -nologo -v quiet
 cd tests/AVGTOOL.Tests/bin/Release
-MONO_IOMAP=all mono xunit.console.exe AVGTOOL.Tests.dll -noshadow -appdomains denied -parallel none "$@"
+# A fresh home, so that what Mono keeps there from earlier runs (the file dialog's last folder,
+# the registry) does not reach the tests.
+HOME=$(mktemp -d) MONO_IOMAP=all mono xunit.console.exe AVGTOOL.Tests.dll -noshadow -appdomains denied -parallel none "$@"
