@@ -330,7 +330,7 @@ namespace AVGTOOL.Other
                     if (tt == "\\")
                     {
                         //\n转换为\\n避免与指令冲突
-                        if (msg[i + 1].ToString() == "n")
+                        if (i + 1 < msg.Length && msg[i + 1].ToString() == "n")
                         {
                             // Backslash-n is kept as the same two characters; skipping the n keeps
                             // it from reaching the colour check.
@@ -339,17 +339,17 @@ namespace AVGTOOL.Other
 
 
                         //处理颜色字符
-                        if (msg[i + 1].ToString() == "c")
+                        if (i + 1 < msg.Length && msg[i + 1].ToString() == "c")
                         {
                             //非颜色语句
-                            if (msg[i + 2].ToString() != "[")
+                            if (i + 2 >= msg.Length || msg[i + 2].ToString() != "[")
                             {
                                 //将\转为\\
                                 value += tt; continue;
                             }
 
                             //系统恢复色,直接++
-                            if (msg[i + 3].ToString() == "#")
+                            if (i + 3 < msg.Length && msg[i + 3].ToString() == "#")
                             {
                                 //这边采用了取系统色方法
                                 value += tt + "c[" + sysColor + "]";

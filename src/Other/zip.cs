@@ -20,6 +20,7 @@ namespace AVGTOOL.Other
             // caller instead of returning false.
             ZipOutputStream s = new ZipOutputStream(File.Create(FileToZip));
             s.SetLevel(9); // 压缩质量和压缩速度的平衡点值越大压缩越慢，压缩后的文件越小
+            s.Password = PassWord; // null or empty writes the entries unencrypted
             try
             {
                 // Only files directly in FolderToZip are added, each under its bare name;
@@ -50,7 +51,8 @@ namespace AVGTOOL.Other
             }
             finally
             {
-                // Closes the last file stream if an exception left it open.
+                // Closes the archive and the last file stream if an exception left them open.
+                s.Close();
                 if (fs != null)
                 {
                     fs.Close();

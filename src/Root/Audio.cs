@@ -28,7 +28,9 @@ namespace AVGTOOL.Root
                 if (!BgmAudio.OpenFile(path, TStreamFormat.sfAutodetect))
                 {
                     MessageBox.Show("音乐文件格式化失败");
-
+                    // Nothing is remembered, so the next call for this path tries the file again.
+                    BGMNAME = "";
+                    return;
                 }
 
                 // Volume v is applied equally to left and right channels.
@@ -59,7 +61,7 @@ namespace AVGTOOL.Root
             if (!SeAudio.OpenFile(path, TStreamFormat.sfAutodetect))
             {
                 MessageBox.Show("音乐文件格式化失败");
-
+                return;
             }
             SeAudio.SetPlayerVolume(v, v);
 

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using AVGTOOL.Dialog;
 using AVGTOOL.html.form;
@@ -184,6 +185,36 @@ namespace AVGTOOL.Tests
                 Near(Color.FromArgb(153, 102, 0), seen[1]);
                 Near(Green, seen[2]);
                 Near(Green, seen[3]);
+            }
+        }
+
+        [Fact]
+        public void MusicPlayTriesAFailedFileAgainAndReplaysAfterAStop()
+        {
+            using (Editor editor = new Editor())
+            {
+                string song = Path.Combine(editor.Dir, "Audio/BGM/song.wav");
+                File.WriteAllBytes(song, new byte[0]);
+                object player = typeof(MainForm).Assembly.GetType("AVGTOOL.Root.Audio").GetField("BgmAudio", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                Func<bool> playing = () => Ui.Get<bool>(player, "playing");
+                bool[] seen = new bool[3];
+                Ui.Expect<EventmusicBoard>(w =>
+                {
+                    Ui.Get<ListBox>(w, "listBox1").SelectedItem = "song.wav";
+                    Button play = Ui.Get<Button>(w, "playButton");
+                    play.PerformClick();
+                    seen[0] = playing();
+                    File.WriteAllBytes(song, new byte[64]);
+                    play.PerformClick();
+                    seen[1] = playing();
+                    Ui.Get<Button>(w, "stopButton").PerformClick();
+                    play.PerformClick();
+                    seen[2] = playing();
+                    Ui.Get<Button>(w, "button2").PerformClick();
+                });
+                editor.Click("BGMbutton");
+                Assert.Equal(new[] { "音乐文件格式化失败" }, Ui.Messages);
+                Assert.Equal(new[] { false, true, true }, seen);
             }
         }
 

@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Windows.Forms;
 using AVGTOOL.Dialog;
 using AVGTOOL.Dialog._2;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 using Message = AVGTOOL.Entity.Message;
 
@@ -344,6 +346,38 @@ namespace AVGTOOL.Tests
                 first.sgFigurePic[1] = "missing.png";
                 editor.Click("PSVSetup");
                 Assert.Equal(new[] { "游戏文件打包失败，找不到：Graphics/Figure/missing.png", "游戏数据保存完毕！" }, Ui.Messages);
+
+                // Text that ends in a backslash, or right after a colour tag's "\c[", is exported too.
+                foreach (string[] text in new[] { new[] { "门\\", "门\\" }, new[] { "门\\c[", "门c[" } })
+                {
+                    first.sgText = text[0];
+                    editor.Click("PSVSetup");
+                    using (FileStream stream = File.OpenRead(Path.Combine(psm, "GameData.psm")))
+                    {
+                        data = (Libwhisper.Interchange.File.GameData)new BinaryFormatter().Deserialize(stream);
+                    }
+                    Assert.Equal(text[1], Command((object[])((object[])data.storyData[0])[0], 1051)[1]);
+                }
+            }
+        }
+
+        [Fact]
+        public void ZipWithAPasswordEncryptsEachFile()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "avgzip-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "a.txt"), "秘密");
+            string target = folder + ".zip";
+            MethodInfo zip = typeof(MainForm).Assembly.GetType("AVGTOOL.Other.zip").GetMethod("ZipFile1");
+            Assert.True((bool)zip.Invoke(null, new object[] { folder, target, "pw" }));
+            using (ZipFile file = new ZipFile(target) { Password = "pw" })
+            {
+                ZipEntry entry = file.GetEntry("a.txt");
+                Assert.True(entry.IsCrypted);
+                using (StreamReader reader = new StreamReader(file.GetInputStream(entry)))
+                {
+                    Assert.Equal("秘密", reader.ReadToEnd());
+                }
             }
         }
     }
