@@ -377,6 +377,7 @@ namespace AVGTOOL
                 }
                 else
                 {
+                    activatingHotKey();
                     return;
                 }
 
@@ -386,6 +387,11 @@ namespace AVGTOOL
                 if (MessageBox.Show("您已经开启一个工程，新建将会丢失未保存的数据", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Information) == DialogResult.OK)
                 {
                     closeObj();
+                    if (splitContainerMain.Visible)//关闭工程被取消
+                    {
+                        activatingHotKey();
+                        return;
+                    }
                     splitContainerMain.Visible = false;//关闭工作区
 
                     newObjWin newObjwin = new newObjWin(this);
@@ -420,11 +426,13 @@ namespace AVGTOOL
                     }
                     else
                     {
+                        activatingHotKey();
                         return;
                     }
                 }
                 else
                 {
+                    activatingHotKey();
                     return;
                 }
 

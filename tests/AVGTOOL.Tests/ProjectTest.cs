@@ -59,6 +59,24 @@ namespace AVGTOOL.Tests
         }
 
         [Fact]
+        public void CancellingTheCloseKeepsTheOpenProject()
+        {
+            using (Editor editor = new Editor())
+            {
+                editor.Add("小明", "未保存");
+                // 新建 asks twice for an unsaved project: go on, then cancel the close
+                Ui.MessageAnswers.Enqueue(DialogResult.OK);
+                Ui.MessageAnswers.Enqueue(DialogResult.Cancel);
+                editor.Form.newObj();
+                Ui.Pump();
+                Assert.Equal(2, Ui.Messages.Count);
+                Assert.True(editor.Form.splitContainerMain.Visible);
+                Assert.Single(editor.Tree.Nodes);
+                Assert.Equal(new[] { "小明" }, editor.Events.Select(m => m.Name));
+            }
+        }
+
+        [Fact]
         public void DamagedProjectDataIsRefused()
         {
             using (Editor editor = new Editor())

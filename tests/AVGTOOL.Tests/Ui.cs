@@ -16,6 +16,8 @@ namespace AVGTOOL.Tests
         private static readonly HashSet<Form> handled = new HashSet<Form>();
         public static readonly List<string> Messages = new List<string>();
         public static DialogResult MessageAnswer = DialogResult.OK;
+        /// <summary>Answers for the next message boxes, in turn, before MessageAnswer.</summary>
+        public static readonly Queue<DialogResult> MessageAnswers = new Queue<DialogResult>();
         private static Timer timer;
 
         public static void Reset()
@@ -23,6 +25,7 @@ namespace AVGTOOL.Tests
             handlers.Clear();
             Messages.Clear();
             MessageAnswer = DialogResult.OK;
+            MessageAnswers.Clear();
             if (timer == null)
             {
                 timer = new Timer { Interval = 30 };
@@ -67,7 +70,7 @@ namespace AVGTOOL.Tests
                 if (form.GetType().Name == "MessageBoxForm")
                 {
                     Messages.Add(MessageText(form));
-                    form.DialogResult = MessageAnswer;
+                    form.DialogResult = MessageAnswers.Count > 0 ? MessageAnswers.Dequeue() : MessageAnswer;
                     continue;
                 }
                 int index = handlers.FindIndex(h => h.Key == form.GetType());
