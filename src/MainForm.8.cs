@@ -121,7 +121,7 @@ namespace AVGTOOL
                             Hashtable pageInfo = new Hashtable();
                             pageInfo.Add("id", listPage.Count);
                             pageInfo.Add("name", nENode.Name1);
-                            pageInfo.Add("parent", (int)(coo + 1));
+                            pageInfo.Add("parent", coo);
                             list.Add(pageInfo);
 
                             // The stored list is replaced by a deep copy, so later changes to the

@@ -56,6 +56,17 @@ namespace AVGTOOL.Tests
         }
 
         [Fact]
+        public void NewSegmentRecordsItsChapterAsParent()
+        {
+            using (Editor editor = new Editor())
+            {
+                TreeMenu(editor, editor.Tree.Nodes[0], "新建", "第二章");
+                TreeMenu(editor, editor.Tree.Nodes[0].Nodes[1], "新建", "相遇");
+                Assert.Equal(new[] { 1, 1 }, Segments(editor, 1).Select(p => (int)p["parent"]));
+            }
+        }
+
+        [Fact]
         public void RenameAndDeleteKeepTheLastChapterAndSegment()
         {
             using (Editor editor = new Editor())
