@@ -69,8 +69,7 @@ namespace AVGTOOL
                     node.Nodes.Add(tnd);
 
                     page page = new page();
-                    // With 7 existing pages this gives 第8段.
-                    page.Name = "第" + (listPage.Count + 1) + "段";
+                    page.Name = (string)list[list.Count - 1]["name"];
 
                     listPage.Add(page);
 

@@ -127,8 +127,8 @@ namespace AVGTOOL.Tests
             return editor;
         }
 
-        // 新建章节 names the new chapter's page after the page count (第2段), and the export uses that name.
-        private static readonly string[] Chapter2 = { "第二章", "  第2段", "    : 旁白", "  相遇", "    小红: 再见" };
+        // 新建章节 names the new chapter's page 第1段, as its tree node, and the export uses that name.
+        private static readonly string[] Chapter2 = { "第二章", "  第1段", "    : 旁白", "  相遇", "    小红: 再见" };
 
         [DllImport("libc")]
         private static extern int waitpid(int pid, out int status, int options);
