@@ -268,8 +268,8 @@ namespace AVGTOOL{
 				writer.Write(addbyte);
 				writer.Seek((int)ls[3], SeekOrigin.Begin);
 			}
-			// Any exception from here on is swallowed, so the header can be left as the reserved
-			// zero bytes.
+			// Any exception from here on is shown to the user; the header can then be left as the
+			// reserved zero bytes.
 			try{
 				writer.Flush();
 				writer.Close();
@@ -308,7 +308,10 @@ namespace AVGTOOL{
 				writer.Flush();
 				writer.Close();
 				stream.Close();
-			} catch {}
+			} catch (Exception e) {
+				MessageBox.Show("导出数据失败：" + e.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				stream.Close();
+			}
 		}
 	}
 }

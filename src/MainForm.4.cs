@@ -445,8 +445,11 @@ namespace AVGTOOL
 						MessageBox.Show("导出数据失败，错误代码：" + iRet.ToString() + "。", "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					}
 				}
-				catch
-				{}
+				catch (Exception e)
+				{
+					MessageBox.Show("导出数据失败：" + e.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					fs.Close();
+				}
 			}
 		}
 	}

@@ -284,8 +284,8 @@ namespace AVGTOOL
                 writer.Seek((int) numArray[3], SeekOrigin.Begin);
             }
             // Only the checksum and packaging steps are inside this try. Exceptions here are
-            // swallowed with no message, while failures in the body-writing code above propagate
-            // to the caller.
+            // shown to the user, while failures in the body-writing code above propagate to the
+            // caller.
             try
             {
                 writer.Flush();
@@ -361,8 +361,10 @@ namespace AVGTOOL
                     MessageBox.Show("导出数据失败，错误代码：" + num59.ToString() + "。", "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 }
             }
-            catch
+            catch (Exception e)
             {
+                MessageBox.Show("导出数据失败：" + e.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                stream.Close();
             }
         }
 

@@ -330,7 +330,11 @@ namespace AVGTOOL
                     MessageBox.Show("导出数据失败，错误代码：" + iResult.ToString() + "。", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
-            catch { }
+            catch (Exception e)
+            {
+                MessageBox.Show("导出数据失败：" + e.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                fs.Close();
+            }
         }
         private void 打开游戏ToolStripMenuItem_Click(object sender, EventArgs e)
         {
