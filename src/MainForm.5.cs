@@ -780,23 +780,29 @@ namespace AVGTOOL
             Brush brush = new SolidBrush(Color.FromArgb(160, 0xff, 0xff, 0xff));
             g.FillRectangle(brush, rect);
             g.DrawRectangle(pen, rect);
+            pen.Dispose();
+            brush.Dispose();
+            Font font = new Font(this.sys.FontName, 25f);
+            brush = new SolidBrush(Color.FromArgb(0xff, 60, 60, 60));
             try
             {
                 // A null SelectedNode throws here. The catch then draws the same hint as a node
                 // that is not at level 2.
                 if (this.MaintreeView.SelectedNode.Level == 2)
                 {
-                    g.DrawString("点击此处设置对话内容", new Font(this.sys.FontName, 25f), new SolidBrush(Color.FromArgb(0xff, 60, 60, 60)), 220f, (float) (location.Y + 0x37));
+                    g.DrawString("点击此处设置对话内容", font, brush, 220f, (float) (location.Y + 0x37));
                 }
                 else
                 {
-                    g.DrawString("只有先选择剧情段才能设置对话呦", new Font(this.sys.FontName, 25f), new SolidBrush(Color.FromArgb(0xff, 60, 60, 60)), 160f, (float) (location.Y + 0x37));
+                    g.DrawString("只有先选择剧情段才能设置对话呦", font, brush, 160f, (float) (location.Y + 0x37));
                 }
             }
             catch
             {
-                g.DrawString("只有先选择剧情段才能设置对话呦", new Font(this.sys.FontName, 25f), new SolidBrush(Color.FromArgb(0xff, 60, 60, 60)), 160f, (float) (location.Y + 0x37));
+                g.DrawString("只有先选择剧情段才能设置对话呦", font, brush, 160f, (float) (location.Y + 0x37));
             }
+            font.Dispose();
+            brush.Dispose();
         }
 
         private void drawMessageWin(Graphics g, int Position, int style)
@@ -969,6 +975,8 @@ namespace AVGTOOL
             {
                 g.DrawString(text, font, brush, (float) (x + this.sys.NamePoint.X), (float) (num + this.sys.NamePoint.Y));
             }
+            font.Dispose();
+            brush.Dispose();
         }
     }
 }
