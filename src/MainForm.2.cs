@@ -787,7 +787,7 @@ namespace AVGTOOL
             }
             catch
             {
-
+                MessageBox.Show("游戏脚本更新失败，或配置文件损坏。", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
         }
