@@ -352,7 +352,7 @@ namespace AVGTOOL
             // appended.
             if (selectListNum[0] == -1)
             {
-                listEvent.AddRange(cutPanel);
+                listEvent.AddRange((List<Message>)DeepCopy(cutPanel));
                 for (int i = 0; i < cutPanel.Count; i++)
                 {
                     listPanlBool.Add(false);
@@ -364,7 +364,7 @@ namespace AVGTOOL
             {
                 // The clipboard goes in before the anchor. listEvent, listPanlBool and listPanl
                 // are kept index-parallel.
-                listEvent.InsertRange(selectListNum[0], cutPanel);
+                listEvent.InsertRange(selectListNum[0], (List<Message>)DeepCopy(cutPanel));
                 for (int i = 0; i < cutPanel.Count; i++)
                 {
                     listPanlBool.Insert(selectListNum[0] + i, false);

@@ -172,6 +172,31 @@ namespace AVGTOOL.Tests
         }
 
         [Fact]
+        public void PastedEventsShareNothingWithTheClipboardOrEachOther()
+        {
+            using (Editor editor = new Editor())
+            {
+                editor.Add("甲", "一");
+                editor.Add("乙", "二");
+                editor.Call("selectEventPanl", 1);
+                editor.Click("toolStripMenuItem1");
+                editor.Call("selectEventPanl", 0);
+                editor.Click("toolStripMenuItem3");
+                editor.Click("toolStripMenuItem3");
+                AssertInStep(editor, "二", "二", "一", "二");
+
+                // Rows 0 and 2 selected together get the new speed; the second paste keeps its own.
+                MouseEventArgs left = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+                editor.Call("eventPanlClick", editor.Rows[0], left);
+                Ui.Get<AVGTOOL.html.form.eventList>(editor.Form, "eventListPanel").ctrl = true;
+                editor.Call("eventPanlClick", editor.Rows[2], left);
+                Ui.Get<ComboBox>(editor.Form, "YScomboBox2").SelectedIndex = 0;
+                Assert.Equal(new[] { -1, 2, -1, 2 }, editor.Events.Select(m => m.sgSpeed));
+                Assert.Equal(2, Ui.Get<List<Message>>(editor.Form, "cutPanel")[0].sgSpeed);
+            }
+        }
+
+        [Fact]
         public void SmartPasteIntoAnEmptySegmentTakesABlankScene()
         {
             using (Editor editor = new Editor())
