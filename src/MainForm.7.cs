@@ -45,7 +45,7 @@ namespace AVGTOOL
             }
             int select = 0;
             //清空选择项
-            for (int i = 0; i < selectListNum.Count; i++)
+            for (int i = selectListNum.Count - 1; i >= 0; i--)
             {
                 selectListNum.RemoveAt(i);
             }
@@ -63,9 +63,16 @@ namespace AVGTOOL
                         break;
                     }
                 }
-                for (int i = 0; i < selectListNum.Count; i++)
+                for (int i = selectListNum.Count - 1; i >= 0; i--)
                 {
                     selectListNum.RemoveAt(i);
+                }
+                // Every entry is unflagged and repainted first, so those outside the new range,
+                // also beyond the clicked one, lose an earlier highlight.
+                for (int i = 0; i < listPanl.Count; i++)
+                {
+                    listPanlBool[i] = false;
+                    listPanl[i].BackColor = i % 2 == 0 ? colorEvent1 : colorEvent2;
                 }
                 for (int i = 0; i < listPanl.Count; i++)
                 {
@@ -133,13 +140,13 @@ namespace AVGTOOL
             }
             else if (eventListPanel.ctrl)
             {
-                // Toggle mode. The clicked entry flips when something is already selected and is
-                // set otherwise. Every panel is then repainted from its flag.
+                // Toggle mode. The clicked entry flips when it is highlighted and is set
+                // otherwise. Every panel is then repainted from its flag.
                 for (int i = 0; i < listPanl.Count; i++)
                 {
                     if(ep == listPanl[i])
                     {
-                        if (selectListNum.Count > 0)
+                        if (listPanl[i].BackColor == colorEvent3)
                         {
                             listPanlBool[i] = !listPanlBool[i];
                         }
@@ -173,7 +180,7 @@ namespace AVGTOOL
             else
             {
                 // Plain click. The clicked entry becomes the only selection.
-                for (int i = 0; i < selectListNum.Count; i++)
+                for (int i = selectListNum.Count - 1; i >= 0; i--)
                 {
                     selectListNum.RemoveAt(i);
                 }
