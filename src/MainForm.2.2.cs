@@ -158,7 +158,7 @@ namespace AVGTOOL
                     {
                         ms.sgFigurePic[num] = "";
                     }
-                    if (ms.Mirror[num])
+                    if (ms.Mirror[num] && FigureImage[num] != null)
                     {
                         // The flip is done in place first, so the translucent copy made next keeps
                         // the mirroring.

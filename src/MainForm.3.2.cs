@@ -225,7 +225,7 @@ namespace AVGTOOL
             if (ms.sgFigurePic[num1] != "")
             {
                 FigureImage[num1] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[num1]);
-                if (ms.Mirror[num1])
+                if (ms.Mirror[num1] && FigureImage[num1] != null)
                 {
                     FigureImage[num1].RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipX);
                 }
@@ -239,7 +239,7 @@ namespace AVGTOOL
             if (ms.sgFigurePic[num2] != "")
             {
                 FigureImage[num2] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[num2]);
-                if (ms.Mirror[num2])
+                if (ms.Mirror[num2] && FigureImage[num2] != null)
                 {
                     FigureImage[num2].RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipX);
                 }
@@ -348,7 +348,7 @@ namespace AVGTOOL
 
             FigureImage[coo] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[coo]);
 
-            if (ms.Mirror[coo])
+            if (ms.Mirror[coo] && FigureImage[coo] != null)
             {
                 FigureImage[coo].RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipX);
             }
@@ -519,7 +519,7 @@ namespace AVGTOOL
             // alpha reduction.
             FigureImage[coo] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[coo]);
 
-            if (ms.Mirror[coo])
+            if (ms.Mirror[coo] && FigureImage[coo] != null)
             {
                 FigureImage[coo].RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipX);
             }

@@ -228,7 +228,7 @@ namespace AVGTOOL
                 if (ms.sgFigurePic[i] != "")
                 {
                     FigureImage[i] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[i]);
-                    if (ms.Mirror[i])
+                    if (ms.Mirror[i] && FigureImage[i] != null)
                     {
                         FigureImage[i].RotateFlip(RotateFlipType.RotateNoneFlipX);
                     }

@@ -323,6 +323,23 @@ namespace AVGTOOL.Tests
         }
 
         [Fact]
+        public void AMirroredFigureWhoseFileIsGoneIsLeftOut()
+        {
+            using (Editor editor = new Editor())
+            {
+                MakeFigure(editor, "duo.png");
+                Ui.Expect<eventImageBoard>(w =>
+                {
+                    File.Delete(Path.Combine(editor.Dir, "Graphics/Figure/duo.png"));
+                    Choose("duo.png", false, true, false, false)(w);
+                });
+                editor.Click("lihui1");
+                Assert.Equal(new[] { "", "", "" }, editor.Current.sgFigurePic);
+                Assert.Empty(Ui.Messages);
+            }
+        }
+
+        [Fact]
         public void WeatherSpeedAndWaitReachTheSelectedEventsOnly()
         {
             using (Editor editor = new Editor())
