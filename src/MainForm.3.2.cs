@@ -69,9 +69,10 @@ namespace AVGTOOL
         /// <returns></returns>
         public static byte[] Play6RWAV(string s)
         {
+            FileStream sr = null;
             try
             {
-                FileStream sr = new FileStream(path + @"\Audio\SE\" + s, FileMode.Open);
+                sr = new FileStream(path + @"\Audio\SE\" + s, FileMode.Open);
                 BinaryReader r = new BinaryReader(sr);
                 // The first 6 bytes are skipped and the rest decoded, so a 1000-byte file yields
                 // 994 bytes. A file shorter than 6 bytes fails into the catch.
@@ -96,6 +97,11 @@ namespace AVGTOOL
             }
             catch
             {
+                // The file is released even when reading it failed.
+                if (sr != null)
+                {
+                    sr.Close();
+                }
                 MessageBox.Show("X6RWAV解密失败", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             // On failure this returns a 30-byte zeroed array rather than null.
@@ -177,9 +183,19 @@ namespace AVGTOOL
 
             Stream isp = File.Open(path, FileMode.Open);
 
-            System.Drawing.Image image = System.Drawing.Image.FromStream(isp);
+            // An image read from a stream needs that stream for its whole life, so it reads a copy
+            // in memory that is never closed, and the file is closed even when reading fails.
+            MemoryStream copy = new MemoryStream();
+            try
+            {
+                isp.CopyTo(copy);
+            }
+            finally
+            {
+                isp.Close();
+            }
 
-            isp.Close();
+            System.Drawing.Image image = System.Drawing.Image.FromStream(copy);
 
             return image;
         }

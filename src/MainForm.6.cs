@@ -937,8 +937,14 @@ namespace AVGTOOL
 							 // and path\Graphics\Background. The flip is applied before the 0.6
 							 // opacity.
 							 Stream stream = File.Open(MainForm.path + "\\Graphics\\Figure\\" + ms.sgFigurePic[l], FileMode.Open);
-							 FigureImage[l] = Image.FromStream(stream);
-							 stream.Close();
+							 try
+							 {
+								 FigureImage[l] = Image.FromStream(stream);
+							 }
+							 finally
+							 {
+								 stream.Close();
+							 }
 							 if (ms.Mirror[l])
 							 {
 								 FigureImage[l].RotateFlip(RotateFlipType.RotateNoneFlipX);
@@ -951,8 +957,14 @@ namespace AVGTOOL
 						 if (ms.sgBackgroundPic[l] != "")
 						 {
 							 Stream stream2 = File.Open(MainForm.path + "\\Graphics\\Background\\" + ms.sgBackgroundPic[l], FileMode.Open);
-							 mBackImages[l] = Image.FromStream(stream2);
-							 stream2.Close();
+							 try
+							 {
+								 mBackImages[l] = Image.FromStream(stream2);
+							 }
+							 finally
+							 {
+								 stream2.Close();
+							 }
 						 }
 					 }
 					 MainpictureBox.Refresh();
