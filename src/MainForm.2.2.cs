@@ -167,8 +167,14 @@ namespace AVGTOOL
 
                     if (ms.Opacity[num])
                     {
-                        // Alpha is scaled by 0.6, so a fully opaque pixel (255) becomes 153.
-                        FigureImage[num] = ImageTransSet(0.6f, FigureImage[num]);
+                        // Alpha is scaled by 0.6, so a fully opaque pixel (255) becomes 153. The
+                        // loaded bitmap is disposed once the translucent copy replaces it.
+                        System.Drawing.Image source = FigureImage[num];
+                        FigureImage[num] = ImageTransSet(0.6f, source);
+                        if (FigureImage[num] != source)
+                        {
+                            source.Dispose();
+                        }
                     }
                 }
 
@@ -474,6 +480,8 @@ namespace AVGTOOL
                 Bitmap bitmap = new Bitmap(srcImage.Width, srcImage.Height);
                 Graphics g = Graphics.FromImage(bitmap);
                 g.DrawImage(srcImage, new Rectangle(0, 0, bitmap.Width, bitmap.Height), 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, attributes);
+                g.Dispose();
+                attributes.Dispose();
 
                 return (System.Drawing.Image)bitmap;
             }

@@ -81,6 +81,7 @@ namespace AVGTOOL
 							 // increment steps past it. The brush goes back to sys.FontColor.
 							 if (array[i + 3] == '#' && i + 4 != array.Length - 1)
 							 {
+								 solidBrush.Dispose();
 								 solidBrush = new SolidBrush(sys.FontColor);
 								 i += 4;
 							 }
@@ -113,6 +114,7 @@ namespace AVGTOOL
 								 // Leaves i on the closing ']' so the loop increment resumes after
 								 // it. For "\c[255,0,0]" at i = 0, j = 7 and i becomes 10.
 								 i += j + 3;
+								 solidBrush.Dispose();
 								 try
 								 {
 									 // Needs exactly three comma-separated integers. Fewer parts
@@ -136,6 +138,8 @@ namespace AVGTOOL
 						 num4 += (int)sizeF.Width;
 					 }
 				 }
+				 solidBrush.Dispose();
+				 font.Dispose();
 			 }
 		 }
 
