@@ -567,6 +567,7 @@ namespace AVGTOOL
             eventListPanel.Controls.AddRange(c_list);
             // Recreates the trailing empty panel below the last entry. Clicking it goes to
             // eventPanlClick2.
+            epList.Dispose();
             epList = new eventPanel(0);
             if (eventListPanel.Width > 300)
             {
@@ -598,6 +599,7 @@ namespace AVGTOOL
                 try
                 {
                     listEvent.RemoveAt(selectListNum[i]);
+                    listPanl[selectListNum[i]].Dispose();
                     listPanl.RemoveAt(selectListNum[i]);
                     listPanlBool.RemoveAt(selectListNum[i]);
                 }
@@ -831,6 +833,11 @@ namespace AVGTOOL
         /// </summary>
         private void updateEventList()
         {
+            // The old panels, the trailing one too, are disposed, not only taken off the list.
+            for (int i = eventListPanel.Controls.Count - 1; i >= 0; i--)
+            {
+                eventListPanel.Controls[i].Dispose();
+            }
             eventListPanel.Controls.Clear();//清空原有控件
             listPanl.Clear();//清空事件控件list
             listPanlBool.Clear();//清除选中boolList
