@@ -312,7 +312,7 @@ namespace AVGTOOL
                     }
                     catch
                     {
-                        ms.sgFigurePic[0] = "";
+                        ms2.sgFigurePic[0] = "";
                     }
                     // The 450 cap counts events already on the page. Once it is reached, the
                     // remaining imported lines are dropped.

@@ -44,8 +44,8 @@ namespace AVGTOOL
 			 {
 			 }
 			 char[] array = text.ToCharArray();
-			 // Text of zero or one character draws nothing.
-			 if (array.Length > 1)
+			 // Empty text draws nothing.
+			 if (array.Length > 0)
 			 {
 				 int num4 = 0;
 				 int num5 = 0;
