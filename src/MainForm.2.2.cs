@@ -153,7 +153,15 @@ namespace AVGTOOL
                 // "(无)" is the dialog's none choice and is never loaded as a file.
                 if (ms.sgFigurePic[num] != "" && ms.sgFigurePic[num] != "(无)")
                 {
-                    FigureImage[num] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[num]);
+                    try
+                    {
+                        FigureImage[num] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[num]);
+                    }
+                    catch
+                    {
+                        // A file that is no picture is left out like a missing one.
+                        FigureImage[num] = null;
+                    }
                     if (FigureImage[num] == null)
                     {
                         ms.sgFigurePic[num] = "";
@@ -231,7 +239,14 @@ namespace AVGTOOL
 
                 if (ms.sgBackgroundPic[num] != "")
                 {
-                    mBackImages[num] = load_image(path + "\\Graphics\\Background\\" + ms.sgBackgroundPic[num]);
+                    try
+                    {
+                        mBackImages[num] = load_image(path + "\\Graphics\\Background\\" + ms.sgBackgroundPic[num]);
+                    }
+                    catch
+                    {
+                        mBackImages[num] = null;
+                    }
                     if (mBackImages[num] == null)
                     {
                         ms.sgBackgroundPic[num] = "";

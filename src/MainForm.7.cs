@@ -227,7 +227,15 @@ namespace AVGTOOL
             {
                 if (ms.sgFigurePic[i] != "")
                 {
-                    FigureImage[i] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[i]);
+                    try
+                    {
+                        FigureImage[i] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[i]);
+                    }
+                    catch
+                    {
+                        // A file that is no picture is not shown, like a missing one.
+                        FigureImage[i] = null;
+                    }
                     if (ms.Mirror[i] && FigureImage[i] != null)
                     {
                         FigureImage[i].RotateFlip(RotateFlipType.RotateNoneFlipX);
@@ -240,7 +248,14 @@ namespace AVGTOOL
                 }
                 if(ms.sgBackgroundPic[i] != "")
                 {
-                    mBackImages[i] = load_image(path + "\\Graphics\\Background\\" + ms.sgBackgroundPic[i]);
+                    try
+                    {
+                        mBackImages[i] = load_image(path + "\\Graphics\\Background\\" + ms.sgBackgroundPic[i]);
+                    }
+                    catch
+                    {
+                        mBackImages[i] = null;
+                    }
                 }
             }
             MainpictureBox.Refresh();

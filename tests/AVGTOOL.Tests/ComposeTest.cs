@@ -340,6 +340,23 @@ namespace AVGTOOL.Tests
         }
 
         [Fact]
+        public void AFigureOrBackgroundThatIsNoPictureIsLeftOut()
+        {
+            using (Editor editor = new Editor())
+            {
+                File.WriteAllText(Path.Combine(editor.Dir, "Graphics/Figure/bad.png"), "no picture");
+                File.WriteAllText(Path.Combine(editor.Dir, "Graphics/Background/bad.png"), "no picture");
+                Ui.Expect<eventImageBoard>(Choose("bad.png", false, false, false, false));
+                editor.Click("lihui1");
+                Ui.Expect<eventImageBoard>(Choose("bad.png", false, false, false, false));
+                editor.Click("backPic2");
+                Assert.Equal(new[] { "", "", "" }, editor.Current.sgFigurePic);
+                Assert.Equal(new[] { "", "", "" }, editor.Current.sgBackgroundPic);
+                Assert.Empty(Ui.Messages);
+            }
+        }
+
+        [Fact]
         public void WeatherSpeedAndWaitReachTheSelectedEventsOnly()
         {
             using (Editor editor = new Editor())
