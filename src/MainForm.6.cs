@@ -941,14 +941,17 @@ namespace AVGTOOL
 							 // and path\Graphics\Background. The flip is applied before the 0.6
 							 // opacity.
 							 Stream stream = File.Open(MainForm.path + "\\Graphics\\Figure\\" + ms.sgFigurePic[l], FileMode.Open);
+							 // The image keeps reading its stream, so it reads a copy in memory.
+							 MemoryStream copy = new MemoryStream();
 							 try
 							 {
-								 FigureImage[l] = Image.FromStream(stream);
+								 stream.CopyTo(copy);
 							 }
 							 finally
 							 {
 								 stream.Close();
 							 }
+							 FigureImage[l] = Image.FromStream(copy);
 							 if (ms.Mirror[l])
 							 {
 								 FigureImage[l].RotateFlip(RotateFlipType.RotateNoneFlipX);
@@ -961,14 +964,17 @@ namespace AVGTOOL
 						 if (ms.sgBackgroundPic[l] != "")
 						 {
 							 Stream stream2 = File.Open(MainForm.path + "\\Graphics\\Background\\" + ms.sgBackgroundPic[l], FileMode.Open);
+							 // The image keeps reading its stream, so it reads a copy in memory.
+							 MemoryStream copy2 = new MemoryStream();
 							 try
 							 {
-								 mBackImages[l] = Image.FromStream(stream2);
+								 stream2.CopyTo(copy2);
 							 }
 							 finally
 							 {
 								 stream2.Close();
 							 }
+							 mBackImages[l] = Image.FromStream(copy2);
 						 }
 					 }
 					 MainpictureBox.Refresh();
