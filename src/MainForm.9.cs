@@ -169,7 +169,7 @@ namespace AVGTOOL
             }
             ms.Mirror[coo] = !ms.Mirror[coo];
             FigureImage[coo] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[coo]);
-            if (ms.Mirror[coo])
+            if (ms.Mirror[coo] && FigureImage[coo] != null)
             {
                 FigureImage[coo].RotateFlip(RotateFlipType.RotateNoneFlipX);
             }
