@@ -235,25 +235,13 @@ namespace AVGTOOL.Tests
                 editor.Call("eventPanlClick", editor.Rows[2], left);
                 editor.Call("selectProof");
                 Assert.Equal(new[] { 1, 3 }, editor.Selection);
-            }
-        }
 
-        [Fact]
-        public void AShorterRangeUnselectsTheEntriesBeyondIt()
-        {
-            using (Editor editor = new Editor())
-            {
-                foreach (string text in new[] { "一", "二", "三", "四" })
-                {
-                    editor.Add("", text);
-                }
-                MouseEventArgs left = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
-                editor.Call("eventPanlClick", editor.Rows[0], left);
+                // A shorter range drops the highlighted entries beyond the clicked one.
+                Ui.Get<AVGTOOL.html.form.eventList>(editor.Form, "eventListPanel").ctrl = false;
                 Ui.Get<AVGTOOL.html.form.eventList>(editor.Form, "eventListPanel").select = true;
-                editor.Call("eventPanlClick", editor.Rows[3], left);
-                editor.Call("eventPanlClick", editor.Rows[1], left);
+                editor.Call("eventPanlClick", editor.Rows[2], left);
                 editor.Call("selectProof");
-                Assert.Equal(new[] { 0, 1 }, editor.Selection);
+                Assert.Equal(new[] { 1, 2 }, editor.Selection);
             }
         }
     }
