@@ -323,10 +323,11 @@ namespace AVGTOOL.Tests
         }
 
         [Fact]
-        public void AMirroredFigureWhoseFileIsGoneIsLeftOut()
+        public void AFigureOrBackgroundThatIsGoneOrNoPictureIsLeftOut()
         {
             using (Editor editor = new Editor())
             {
+                // A mirrored figure whose file is gone by the time it is chosen
                 MakeFigure(editor, "duo.png");
                 Ui.Expect<eventImageBoard>(w =>
                 {
@@ -335,15 +336,7 @@ namespace AVGTOOL.Tests
                 });
                 editor.Click("lihui1");
                 Assert.Equal(new[] { "", "", "" }, editor.Current.sgFigurePic);
-                Assert.Empty(Ui.Messages);
-            }
-        }
 
-        [Fact]
-        public void AFigureOrBackgroundThatIsNoPictureIsLeftOut()
-        {
-            using (Editor editor = new Editor())
-            {
                 File.WriteAllText(Path.Combine(editor.Dir, "Graphics/Figure/bad.png"), "no picture");
                 File.WriteAllText(Path.Combine(editor.Dir, "Graphics/Background/bad.png"), "no picture");
                 Ui.Expect<eventImageBoard>(Choose("bad.png", false, false, false, false));

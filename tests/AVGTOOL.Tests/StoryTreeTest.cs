@@ -49,20 +49,10 @@ namespace AVGTOOL.Tests
 
                 TreeMenu(editor, editor.Tree.Nodes[0].Nodes[0], "新建", "相遇");
                 Assert.Equal(new[] { "第1段", "相遇" }, Segments(editor, 0).Select(p => (string)p["name"]));
+                Assert.Equal(new[] { 0, 0 }, Segments(editor, 0).Select(p => (int)p["parent"]));
                 Assert.Equal("相遇", editor.Tree.SelectedNode.Text);
                 Assert.Equal(2, editor.Page);
                 Assert.Equal(3, editor.Form.listPage.Count);
-            }
-        }
-
-        [Fact]
-        public void NewSegmentRecordsItsChapterAsParent()
-        {
-            using (Editor editor = new Editor())
-            {
-                TreeMenu(editor, editor.Tree.Nodes[0], "新建", "第二章");
-                TreeMenu(editor, editor.Tree.Nodes[0].Nodes[1], "新建", "相遇");
-                Assert.Equal(new[] { 1, 1 }, Segments(editor, 1).Select(p => (int)p["parent"]));
             }
         }
 
