@@ -9,7 +9,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Windows.Forms;
 using AVGTOOL.Dialog;
-using AVGTOOL.Dialog._2;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 using Message = AVGTOOL.Entity.Message;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using AVGTOOL.Dialog._2;
+using AVGTOOL.Dialog;
 using AVGTOOL.Entity;
 using AVGTOOL.Other;
 using Message = AVGTOOL.Entity.Message;

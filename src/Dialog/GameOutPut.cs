@@ -6,7 +6,7 @@ using System.IO;
 using System.Windows.Forms;
 using AVGTOOL.Root;
 
-namespace AVGTOOL.Dialog._2
+namespace AVGTOOL.Dialog
 {
 	/// <summary>
 	/// 游戏发布
@@ -34,7 +34,7 @@ namespace AVGTOOL.Dialog._2
 
 		private void InitializeComponent()
 		{
-			gameOutPut_PC1 = new AVGTOOL.Dialog._2.GameOutPut_PC();
+			gameOutPut_PC1 = new GameOutPut_PC();
 			button1 = new System.Windows.Forms.Button();
 			button2 = new System.Windows.Forms.Button();
 			SuspendLayout();

@@ -1,4 +1,4 @@
-namespace AVGTOOL.Dialog._2
+namespace AVGTOOL.Dialog
 {
 	public class GameOutPut_PC : global::System.Windows.Forms.UserControl
 	{
