@@ -188,12 +188,12 @@ namespace AVGTOOL
 
                 try
                 {
-                    // With several events selected, editEvenAll gets field code 3+num: 3, 4 and 5
+                    // With several events selected, editEventAll gets field code 3+num: 3, 4 and 5
                     // for the left, middle and right figures. Otherwise only the first selected
                     // event is edited. An empty selection throws and is ignored.
                     if (selectListNum.Count > 1)
                     {
-                        editEvenAll(3 + num, 0);
+                        editEventAll(3 + num, 0);
                     }
                     else
                     {
@@ -265,9 +265,9 @@ namespace AVGTOOL
                 {
                     if (selectListNum.Count > 1)
                     {
-                        // For backgrounds, the field code passed to editEvenAll is the slot number
+                        // For backgrounds, the field code passed to editEventAll is the slot number
                         // itself.
-                        editEvenAll(num, 0);
+                        editEventAll(num, 0);
                     }
                     else
                     {
@@ -502,9 +502,9 @@ namespace AVGTOOL
             }
             catch
             {
-                // On failure the error dialog appears only if opactiyErrorMessage is set, and the
+                // On failure the error dialog appears only if opacityErrorMessage is set, and the
                 // source image is returned as is.
-                if (opactiyErrorMessage)
+                if (opacityErrorMessage)
                 {
                     opacityError oppError = new opacityError();
                     oppError.ShowDialog();                    

@@ -564,7 +564,7 @@ namespace AVGTOOL
 		 /// layers, 3–5 are figure slots with mirror and opacity, 6 is speed, 7 is wait, 8 is BGM,
 		 /// 9 is SE, and 10–12 copy fade, opacity or mirror for slot num only.
 		 /// </summary>
-		 private void editEvenAll(int type, int num = 0)
+		 private void editEventAll(int type, int num = 0)
 		 {
 			 selectProof();
 			 for (int i = 0; i < selectListNum.Count; i++)
@@ -655,8 +655,8 @@ namespace AVGTOOL
 			 listPage[choosePage].List = (List<Message>)DeepCopy(listEvent);
 			 eventListPanel.select = false;
 			 eventListPanel.ctrl = false;
-			 saveIng = false;
-			 titleNameChage(saveIng);
+			 saved = false;
+			 titleNameChange(saved);
 		 }
 
 		 private bool judgeNumMAX()
@@ -687,8 +687,8 @@ namespace AVGTOOL
 			 eventListPanel.AutoScrollPosition = new Point(0, eventListPanel.VerticalScroll.Maximum);
 			 selectEventPanl(listPanl.Count - 1);
 			 setLabelText(MaintreeView.SelectedNode, 1);
-			 saveIng = false;
-			 titleNameChage(saveIng);
+			 saved = false;
+			 titleNameChange(saved);
 		 }
 
 		 /// <summary>
@@ -724,8 +724,8 @@ namespace AVGTOOL
 				 selectEventPanl(num);
 			 }
 			 setLabelText(MaintreeView.SelectedNode, 1);
-			 saveIng = false;
-			 titleNameChage(saveIng);
+			 saved = false;
+			 titleNameChange(saved);
 		 }
 
 		 private void editEvent(int num, Message msg)
@@ -769,8 +769,8 @@ namespace AVGTOOL
 			 catch
 			 {
 			 }
-			 saveIng = false;
-			 titleNameChage(saveIng);
+			 saved = false;
+			 titleNameChange(saved);
 		 }
 
 		 private void eventPanlClick2(object obj, MouseEventArgs e)
@@ -859,9 +859,9 @@ namespace AVGTOOL
 						 mBackImages[i] = null;
 					 }
 				 }
-				 if (epList.Top / eventListPanel.Height >= 1 || eventListPanel.AutoScrollPosition.Y != 0)
+				 if (addEventPanel.Top / eventListPanel.Height >= 1 || eventListPanel.AutoScrollPosition.Y != 0)
 				 {
-					 eventListPanel.AutoScrollPosition = new Point(0, epList.Top);
+					 eventListPanel.AutoScrollPosition = new Point(0, addEventPanel.Top);
 				 }
 				 MainpictureBox.Refresh();
 				 weatherChange = false;
@@ -893,7 +893,7 @@ namespace AVGTOOL
 							 listPanl[k].BackColor = colorEvent2;
 						 }
 					 }
-					 epList.BackColor = color4;
+					 addEventPanel.BackColor = colorEventAdd;
 					 eventListPanel.Focus();
 					 toolStripMenuItem2.Enabled = true;
 					 toolStripMenuItem1.Enabled = true;

@@ -210,7 +210,7 @@ namespace AVGTOOL
                     }
                 }
             }
-            epList.BackColor = color4;
+            addEventPanel.BackColor = colorEventAdd;
             eventListPanel.Focus();
             toolStripMenuItem2.Enabled = true;
             toolStripMenuItem1.Enabled = true;
@@ -343,11 +343,11 @@ namespace AVGTOOL
         /// </summary>
         private void copyEvent()
         {
-            cutPanel.Clear();
+            clipboardEvents.Clear();
             selectProof();
             for (int i = 0; i < selectListNum.Count; i++)
             {
-                cutPanel.Add((Message)DeepCopy(listEvent[selectListNum[i]]));
+                clipboardEvents.Add((Message)DeepCopy(listEvent[selectListNum[i]]));
             }
             // Enables the paste menu item once the clipboard holds something.
             toolStripMenuItem3.Enabled = true;
@@ -359,13 +359,13 @@ namespace AVGTOOL
             {
                 return;
             }
-            if (cutPanel.Count < 1)
+            if (clipboardEvents.Count < 1)
             {
                 return;
             }
             // A single passage may hold at most 450 entries. The paste is refused whole, never cut
             // down.
-            if (listEvent.Count + cutPanel.Count > 450)
+            if (listEvent.Count + clipboardEvents.Count > 450)
             {
                 MessageBox.Show("单个剧情段信息不能超过450条，请新建剧情段", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
@@ -374,11 +374,11 @@ namespace AVGTOOL
             // appended.
             if (selectListNum[0] == -1)
             {
-                listEvent.AddRange((List<Message>)DeepCopy(cutPanel));
-                for (int i = 0; i < cutPanel.Count; i++)
+                listEvent.AddRange((List<Message>)DeepCopy(clipboardEvents));
+                for (int i = 0; i < clipboardEvents.Count; i++)
                 {
                     listPanlBool.Add(false);
-                    listPanl.Add(newEventPanel(cutPanel[i]));
+                    listPanl.Add(newEventPanel(clipboardEvents[i]));
                     eventListPanel.Controls.Add(listPanl[listPanl.Count - 1]);
                 }
             }
@@ -386,11 +386,11 @@ namespace AVGTOOL
             {
                 // The clipboard goes in before the anchor. listEvent, listPanlBool and listPanl
                 // are kept index-parallel.
-                listEvent.InsertRange(selectListNum[0], (List<Message>)DeepCopy(cutPanel));
-                for (int i = 0; i < cutPanel.Count; i++)
+                listEvent.InsertRange(selectListNum[0], (List<Message>)DeepCopy(clipboardEvents));
+                for (int i = 0; i < clipboardEvents.Count; i++)
                 {
                     listPanlBool.Insert(selectListNum[0] + i, false);
-                    listPanl.Insert(selectListNum[0] + i, newEventPanel(cutPanel[i]));
+                    listPanl.Insert(selectListNum[0] + i, newEventPanel(clipboardEvents[i]));
                     eventListPanel.Controls.Add(listPanl[selectListNum[0] + i]);
                 }
             }
@@ -404,15 +404,15 @@ namespace AVGTOOL
             {
                 // Reselects the entry that was at the anchor. For example, pasting 3 at index 4
                 // moves it to 7.
-                selectEventPanl(selectListNum[0] + cutPanel.Count);
+                selectEventPanl(selectListNum[0] + clipboardEvents.Count);
             }
             else
             {
                 selectEventPanl(listEvent.Count -1);
             }
             // Marks the project unsaved and updates the title.
-            saveIng = false;
-            titleNameChage(saveIng);
+            saved = false;
+            titleNameChange(saved);
         }//粘贴选中的事件块
         /// <summary>
         /// Pastes text, name, name colour and speed from the clipboard. The scene is inherited from
@@ -424,11 +424,11 @@ namespace AVGTOOL
             {
                 return;
             }
-            if (cutPanel.Count < 1)
+            if (clipboardEvents.Count < 1)
             {
                 return;
             }
-            if (listEvent.Count + cutPanel.Count > 450)
+            if (listEvent.Count + clipboardEvents.Count > 450)
             {
                 MessageBox.Show("单个剧情段信息不能超过450条，请新建剧情段", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
@@ -451,7 +451,7 @@ namespace AVGTOOL
             }//智能粘贴功能，多出剩余参数自动继承
             if (selectListNum[0] == -1)
             {
-                for (int i = 0; i < cutPanel.Count; i++)
+                for (int i = 0; i < clipboardEvents.Count; i++)
                 {
                     // Arrays and the variable table are deep-copied so no two entries share them.
                     // sgSE is taken from the neighbour while sgBGM is cleared. Volumes are set to
@@ -463,8 +463,8 @@ namespace AVGTOOL
                     l.FigureFade = (bool[])DeepCopy(ls.FigureFade);
                     l.Judge = ls.Judge;
                     l.Mirror = (bool[])DeepCopy(ls.Mirror);
-                    l.Name = cutPanel[i].Name;
-                    l.NameColor = (Color)DeepCopy(cutPanel[i].NameColor);
+                    l.Name = clipboardEvents[i].Name;
+                    l.NameColor = (Color)DeepCopy(clipboardEvents[i].NameColor);
                     l.Opacity = (bool[])DeepCopy(ls.Opacity);
                     l.SeValue = 80;
                     l.sgBackgroundPic = (string[])DeepCopy(ls.sgBackgroundPic);
@@ -473,8 +473,8 @@ namespace AVGTOOL
                     l.sgNextStory = ls.sgNextStory;
                     l.sgPriority = ls.sgPriority;
                     l.sgSE = ls.sgSE;
-                    l.sgSpeed = cutPanel[i].sgSpeed;//继承复制的
-                    l.sgText = cutPanel[i].sgText;
+                    l.sgSpeed = clipboardEvents[i].sgSpeed;//继承复制的
+                    l.sgText = clipboardEvents[i].sgText;
                     l.sgVibration = false;
                     l.sgWeather = -1;
                     l.TextPosition = ls.TextPosition;
@@ -489,7 +489,7 @@ namespace AVGTOOL
             }
             else
             {
-                for (int i = 0; i < cutPanel.Count; i++)
+                for (int i = 0; i < clipboardEvents.Count; i++)
                 {
                     Message l = new Message();
                     l.BackFade = (bool[])DeepCopy(ls.BackFade);
@@ -498,8 +498,8 @@ namespace AVGTOOL
                     l.FigureFade = (bool[])DeepCopy(ls.FigureFade);
                     l.Judge = ls.Judge;
                     l.Mirror = (bool[])DeepCopy(ls.Mirror);
-                    l.Name = cutPanel[i].Name;
-                    l.NameColor = (Color)DeepCopy(cutPanel[i].NameColor);
+                    l.Name = clipboardEvents[i].Name;
+                    l.NameColor = (Color)DeepCopy(clipboardEvents[i].NameColor);
                     l.Opacity = (bool[])DeepCopy(ls.Opacity);
                     l.SeValue = 80;
                     l.sgBackgroundPic = (string[])DeepCopy(ls.sgBackgroundPic);
@@ -508,8 +508,8 @@ namespace AVGTOOL
                     l.sgNextStory = ls.sgNextStory;
                     l.sgPriority = ls.sgPriority;
                     l.sgSE = ls.sgSE;
-                    l.sgSpeed = cutPanel[i].sgSpeed;//继承复制的
-                    l.sgText = cutPanel[i].sgText;
+                    l.sgSpeed = clipboardEvents[i].sgSpeed;//继承复制的
+                    l.sgText = clipboardEvents[i].sgText;
                     l.sgVibration = false;
                     l.sgWeather = -1;
                     l.TextPosition = ls.TextPosition;
@@ -528,14 +528,14 @@ namespace AVGTOOL
             setLabelText(MaintreeView.SelectedNode, 1);
             if (selectListNum[0] != -1)
             {
-                selectEventPanl(selectListNum[0] + cutPanel.Count);
+                selectEventPanl(selectListNum[0] + clipboardEvents.Count);
             }
             else
             {
                 selectEventPanl(listEvent.Count -1);
             }
-            saveIng = false;
-            titleNameChage(saveIng);
+            saved = false;
+            titleNameChange(saved);
         }
         /// <summary>
         /// The copy has to come first, because DelEvent removes the selected entries.
@@ -544,8 +544,8 @@ namespace AVGTOOL
         {
             copyEvent();
             DelEvent();
-            saveIng = false;
-            titleNameChage(saveIng);
+            saved = false;
+            titleNameChange(saved);
         }//剪切选中的事件块
         /// <summary>
         /// Rebuilds the list controls after a removal and keeps the scroll position.
@@ -582,23 +582,23 @@ namespace AVGTOOL
             eventListPanel.Controls.AddRange(c_list);
             // Recreates the trailing empty panel below the last entry. Clicking it goes to
             // eventPanlClick2.
-            epList.Dispose();
-            epList = new eventPanel(0);
+            addEventPanel.Dispose();
+            addEventPanel = new eventPanel(0);
             if (eventListPanel.Width > 300)
             {
-                epList.Width = eventListPanel.Width;
+                addEventPanel.Width = eventListPanel.Width;
             }
             try
             {
                 // With no entries, indexing -1 throws and the trailing panel sits at 0.
-                epList.Top = (listPanl[listPanl.Count - 1].Top + listPanl[listPanl.Count - 1].Height);
+                addEventPanel.Top = (listPanl[listPanl.Count - 1].Top + listPanl[listPanl.Count - 1].Height);
             }
             catch
             {
-                epList.Top = 0;
+                addEventPanel.Top = 0;
             }
-            epList.MouseDown += new MouseEventHandler(eventPanlClick2);
-            eventListPanel.Controls.Add(epList);
+            addEventPanel.MouseDown += new MouseEventHandler(eventPanlClick2);
+            eventListPanel.Controls.Add(addEventPanel);
             eventListPanel.AutoScrollPosition = p;//恢复滑块
         }
         /// <summary>
@@ -635,8 +635,8 @@ namespace AVGTOOL
                 selectListNum.Add(getTQM);
                 selectEventPanl(selectListNum[selectListNum.Count - 1]);
                 setLabelText(MaintreeView.SelectedNode, 1);
-                saveIng = false;
-                titleNameChage(saveIng);
+                saved = false;
+                titleNameChange(saved);
             }
             catch
             {
@@ -717,15 +717,15 @@ namespace AVGTOOL
             }
             if (eventListPanel.Width > 300)
             {
-                epList.Width = eventListPanel.Width;
+                addEventPanel.Width = eventListPanel.Width;
             }
             try
             {
-                epList.Top = (listPanl[listPanl.Count - 1].Top + listPanl[listPanl.Count - 1].Height);
+                addEventPanel.Top = (listPanl[listPanl.Count - 1].Top + listPanl[listPanl.Count - 1].Height);
             }
             catch
             {
-                epList.Top = 0;
+                addEventPanel.Top = 0;
             }
         }
         /// <summary>
@@ -879,21 +879,21 @@ namespace AVGTOOL
                 c_list[j] = listPanl[j];
             }
             eventListPanel.Controls.AddRange(c_list);
-            epList = new eventPanel(0);
+            addEventPanel = new eventPanel(0);
             if (eventListPanel.Width > 300)
             {
-                epList.Width = eventListPanel.Width;
+                addEventPanel.Width = eventListPanel.Width;
             }
             try
             {
-                epList.Top = (listPanl[listPanl.Count - 1].Top + listPanl[listPanl.Count - 1].Height);
+                addEventPanel.Top = (listPanl[listPanl.Count - 1].Top + listPanl[listPanl.Count - 1].Height);
             }
             catch
             {
-                epList.Top = 0;
+                addEventPanel.Top = 0;
             }
-            epList.MouseDown += new MouseEventHandler(eventPanlClick2);
-            eventListPanel.Controls.Add(epList);
+            addEventPanel.MouseDown += new MouseEventHandler(eventPanlClick2);
+            eventListPanel.Controls.Add(addEventPanel);
         }//更新事件ListPanel
         private void toolStripMenuItem1_Click(object sender, EventArgs e)
         {

@@ -348,8 +348,8 @@ namespace AVGTOOL
             if (chageWin.OK)
             {
                 MaintreeView.TopNode.Text = deploy[2];
-                saveIng = false;
-                titleNameChage(saveIng);
+                saved = false;
+                titleNameChange(saved);
             }
             activatingHotKey();
         }

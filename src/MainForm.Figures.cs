@@ -129,7 +129,7 @@ namespace AVGTOOL
         /// 显示标题
         /// </summary>
         /// <param name="f"></param>
-        private void titleNameChage(bool f)
+        private void titleNameChange(bool f)
         {
             string text; 
             string text2;
@@ -553,7 +553,7 @@ namespace AVGTOOL
                 {
                     // Field code 11, with the slot passed as the second argument, updates opacity
                     // across a multi-selection.
-                    editEvenAll(11, coo);
+                    editEventAll(11, coo);
                 }
                 else
                 {

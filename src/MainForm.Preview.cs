@@ -445,7 +445,7 @@ namespace AVGTOOL
                 // step runs even when the dialog was closed.
                 if (this.selectListNum.Count > 1)
                 {
-                    this.editEvenAll(8, 0);
+                    this.editEventAll(8, 0);
                 }
                 else
                 {
@@ -487,7 +487,7 @@ namespace AVGTOOL
                 // Same multi-selection rule as the BGM button, but with code 9 instead of 8.
                 if (this.selectListNum.Count > 1)
                 {
-                    this.editEvenAll(9, 0);
+                    this.editEventAll(9, 0);
                 }
                 else
                 {

@@ -17,7 +17,7 @@ namespace AVGTOOL
         public MainForm(string[] args) : this()
         {
             openPath = args[0];
-            openpoj = true;
+            openProject = true;
             this.AcceptButton = button1;
         }
         private void MainForm_Load(object sender, EventArgs e)
@@ -41,7 +41,7 @@ namespace AVGTOOL
                 MainpictureBox.Left = (panel1.Width - MainpictureBox.Width) / 2;
             }
 
-            if (openpoj)//是否打开工程
+            if (openProject)//是否打开工程
             {
                 openTheObj(openPath);
                 openPath = "";
@@ -64,7 +64,7 @@ namespace AVGTOOL
         /// <param name="e">参数</param>
         private void 退出AVGToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            exitEdior();
+            exitEditor();
         }
 
         protected override void WndProc(ref System.Windows.Forms.Message m)//监听启动消息
@@ -73,7 +73,7 @@ namespace AVGTOOL
             const int SC_CLOSE = 0xF060;
             if (m.Msg == WM_SYSCOMMAND && (int)m.WParam == SC_CLOSE)
             {
-                exitEdior();
+                exitEditor();
                 return;
             }
             base.WndProc(ref m);
@@ -81,7 +81,7 @@ namespace AVGTOOL
         /// <summary>
         /// 退出编辑器
         /// </summary>
-        private void exitEdior()
+        private void exitEditor()
         {
             Hashtable setup = new Hashtable();
 
@@ -98,7 +98,7 @@ namespace AVGTOOL
             }
             string iniPath = Application.StartupPath + "\\setup.ini";
 
-            if (saveIng)
+            if (saved)
             {
                 newObjWin.setup_ini(iniPath, setup);
                 Application.Exit();
@@ -168,9 +168,9 @@ namespace AVGTOOL
                 PCsetup.Enabled = true;
                 androidSetup.Enabled = true;
 
-                epList = new eventPanel(0);
-                epList.MouseDown += new MouseEventHandler(eventPanlClick2);
-                eventListPanel.Controls.Add(epList);
+                addEventPanel = new eventPanel(0);
+                addEventPanel.MouseDown += new MouseEventHandler(eventPanlClick2);
+                eventListPanel.Controls.Add(addEventPanel);
             }
             else
             {
@@ -322,7 +322,7 @@ namespace AVGTOOL
         }
         public string[] projectMsg = new string[] { "", "", "", "", "", "" };
 
-        bool saveIng = true;//工程保存状态
+        bool saved = true;//工程保存状态
 
         public List<page> listPage = new List<page>();
         private Color colorEvent1 = Color.FromArgb(210, 210, 210);
@@ -333,12 +333,12 @@ namespace AVGTOOL
         private List<eventPanel> listPanl = new List<eventPanel>();
         private List<bool> listPanlBool = new List<bool>();
         private List<int> selectListNum = new List<int>();
-        private eventPanel epList = new eventPanel(0);
-        private List<Message> cutPanel = new List<Message>();
+        private eventPanel addEventPanel = new eventPanel(0);
+        private List<Message> clipboardEvents = new List<Message>();
         private Image[] FigureImage = new Image[3];
         private Image[] mBackImages = new Image[3];
         private string openPath = "";
-        private Color color4 = Color.FromArgb(255, 180, 180, 180);
+        private Color colorEventAdd = Color.FromArgb(255, 180, 180, 180);
         public List<nameOften> nameMemOften = new List<nameOften>();
 
         /// <summary>
@@ -348,7 +348,7 @@ namespace AVGTOOL
         {
             closeHotKey();//关闭快捷键
 
-            cutPanel.Clear();//缓存剪切
+            clipboardEvents.Clear();//缓存剪切
 
             if (!splitContainerMain.Visible)
             {
@@ -441,8 +441,8 @@ namespace AVGTOOL
 
 
             ms = new Message();//初始化消息数据
-            saveIng = true;
-            titleNameChage(saveIng);//标题更改
+            saved = true;
+            titleNameChange(saved);//标题更改
 
             activatingHotKey();//开启快捷键
         }
@@ -452,7 +452,7 @@ namespace AVGTOOL
         /// </summary>
         public void closeObj()
         {
-            if (!saveIng)
+            if (!saved)
             {
                 if (MessageBox.Show("关闭工程将会导致您未保存的内容丢失，是否继续？", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.Information) != DialogResult.OK)
                 {
@@ -460,7 +460,7 @@ namespace AVGTOOL
                 }
             }
 
-            cutPanel.Clear();
+            clipboardEvents.Clear();
 
             MaintreeView.Nodes.Clear();//清空树控件
 
@@ -481,7 +481,7 @@ namespace AVGTOOL
 
             path = "";
 
-            saveIng = true;//保存状态
+            saved = true;//保存状态
         }
         /// <summary>
         /// 关闭工程
@@ -553,8 +553,8 @@ namespace AVGTOOL
             dep.List = nameMemOften;
             newObjWin.saveEntity(path + "\\Data\\deploy.avgdata", dep);
 
-            saveIng = true;
-            titleNameChage(saveIng);
+            saved = true;
+            titleNameChange(saved);
 
             //保存时也保存交互配置文件
 
@@ -592,7 +592,7 @@ namespace AVGTOOL
         /// <summary>
         /// 寻找所有段落中最大的编号
         /// </summary>
-        private int lookAtTheMAX()
+        private int maxPageId()
         {
             int maxid = 0;
             for (int i = 0; i < storyInfos.List.Count; i++)
@@ -693,7 +693,7 @@ namespace AVGTOOL
 
                 }
 
-                for (int i = 0; i <= lookAtTheMAX(); i++)
+                for (int i = 0; i <= maxPageId(); i++)
                 {
                     listPage.Add(new page());
                 }
@@ -724,8 +724,8 @@ namespace AVGTOOL
                 zoomScene();
                 selectNode();
 
-                saveIng = true;
-                titleNameChage(saveIng);
+                saved = true;
+                titleNameChange(saved);
 
                 if (!bFreeProject && !bOwnProject && !find_vip())//未注册版本
                 {
@@ -827,7 +827,7 @@ namespace AVGTOOL
                 {
                     splitContainerMain.Visible = false;//关闭工作区
                     bitmapHash.Clear();
-                    cutPanel.Clear();
+                    clipboardEvents.Clear();
                     showButtons();
                     openObj();
                 }

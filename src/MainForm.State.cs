@@ -51,7 +51,7 @@ namespace AVGTOOL
         /// <summary>
         /// 半透明失败时是否提示
         /// </summary>
-        public static bool opactiyErrorMessage = true;
+        public static bool opacityErrorMessage = true;
 
         /// <summary>
         /// 是否已激活为正式版
@@ -116,7 +116,7 @@ namespace AVGTOOL
         }
 
         /// <summary>
-        /// 保存立绘的改动：多选时用 editEvenAll 的字段号，否则修改选中的事件
+        /// 保存立绘的改动：多选时用 editEventAll 的字段号，否则修改选中的事件
         /// </summary>
         private void storeFigure(int type, int num)
         {
@@ -124,7 +124,7 @@ namespace AVGTOOL
             {
                 if (selectListNum.Count > 1)
                 {
-                    editEvenAll(type, num);
+                    editEventAll(type, num);
                 }
                 else
                 {
@@ -144,7 +144,7 @@ namespace AVGTOOL
             storeFigure(3 + from, 0);
             if (selectListNum.Count > 1)
             {
-                editEvenAll(3 + to, 0);
+                editEventAll(3 + to, 0);
             }
         }
 
@@ -208,7 +208,7 @@ namespace AVGTOOL
                 return;
             }
             ms.sgWeather = TQcomboBox1.SelectedIndex - 1;
-            // editEvenAll 没有天气一项：多选时不改动已保存的事件
+            // editEventAll 没有天气一项：多选时不改动已保存的事件
             if (selectListNum.Count == 1)
             {
                 try

@@ -209,9 +209,9 @@ namespace AVGTOOL
         /// </summary>
         public StoryInfos storyInfos;
         /// <summary>
-        /// 工程是否已打开
+        /// 启动时是否打开命令行给出的工程
         /// </summary>
-        private bool openpoj = false;
+        private bool openProject = false;
         /// <summary>
         /// Field initializers run before the constructor body, so mb already exists before
         /// InitializeComponent.

@@ -80,7 +80,7 @@ namespace AVGTOOL.Dialog
 		{
 			if (checkBox1.Checked)
 			{
-				MainForm.opactiyErrorMessage = false;
+				MainForm.opacityErrorMessage = false;
 			}
 			Close();
 		}

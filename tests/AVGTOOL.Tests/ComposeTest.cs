@@ -117,7 +117,7 @@ namespace AVGTOOL.Tests
                 Assert.Contains(editor.Form.nameMemOften, n => n.Name == "小明");
 
                 // The list's empty last row: the text makes a new event.
-                editor.Call("eventPanlClick2", Ui.Get<eventPanel>(editor.Form, "epList"), new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                editor.Call("eventPanlClick2", Ui.Get<eventPanel>(editor.Form, "addEventPanel"), new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 Input(editor, "", "旁白");
                 Assert.Equal(new[] { "小明", "" }, editor.Events.Select(m => m.Name));
                 Assert.Equal("旁白", editor.Events[1].sgText);

@@ -74,7 +74,7 @@ namespace AVGTOOL.Tests
 
         public void Dispose()
         {
-            Ui.Set(Form, "saveIng", true);
+            Ui.Set(Form, "saved", true);
             Ui.DisposeDialogs();
             Form.Dispose();
             MainForm.path = "";

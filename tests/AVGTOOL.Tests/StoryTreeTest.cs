@@ -182,7 +182,7 @@ namespace AVGTOOL.Tests
                 editor.Call("eventPanlClick", editor.Rows[2], left);
                 Ui.Get<ComboBox>(editor.Form, "YScomboBox2").SelectedIndex = 0;
                 Assert.Equal(new[] { -1, 2, -1, 2 }, editor.Events.Select(m => m.sgSpeed));
-                Assert.Equal(2, Ui.Get<List<Message>>(editor.Form, "cutPanel")[0].sgSpeed);
+                Assert.Equal(2, Ui.Get<List<Message>>(editor.Form, "clipboardEvents")[0].sgSpeed);
             }
         }
 
@@ -196,7 +196,7 @@ namespace AVGTOOL.Tests
                 editor.Call("selectEventPanl", 0);
                 editor.Click("toolStripMenuItem1");
                 TreeMenu(editor, editor.Tree.Nodes[0].Nodes[0], "新建", "第2段");
-                editor.Call("eventPanlClick2", Ui.Get<eventPanel>(editor.Form, "epList"), new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                editor.Call("eventPanlClick2", Ui.Get<eventPanel>(editor.Form, "addEventPanel"), new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 editor.Click("智能粘贴ToolStripMenuItem");
                 AssertInStep(editor, "一");
                 Assert.Equal("甲", editor.Events[0].Name);
