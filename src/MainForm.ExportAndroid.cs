@@ -12,10 +12,10 @@ namespace AVGTOOL{
 		public static string[] deploy;
 		public static bool adUnder;
 
-		public void writePSVAndroid(string pl, int DEBUG){
+		public void writePSVAndroid(string folder, int DEBUG){
 			newObjWin.setup_setting_ini(path, deploy[2]);
 
-			FileStream stream = new FileStream(pl+"\\GameData.d",FileMode.Create);
+			FileStream stream = new FileStream(folder+"\\GameData.d",FileMode.Create);
 			BinaryWriter writer = new BinaryWriter(stream);
 			// Reserves 30 bytes for the header written at the end: the 6-byte "AVGDAT" tag, five
 			// 4-byte ints and a 4-byte CRC (6 + 20 + 4 = 30). Until then they read as zeros.
@@ -44,14 +44,14 @@ namespace AVGTOOL{
 			listByte.Add(BitConverter.GetBytes(sys.FontSize));
 			listByte.Add(BitConverter.GetBytes(sys.TextPoint.X));
 			listByte.Add(BitConverter.GetBytes(sys.TextPoint.Y));
-			string s = sys.FontColor.R + "," + sys.FontColor.G + "," + sys.FontColor.B;
-			listByte.Add(Encoding.UTF8.GetBytes(s));
+			string fontColor = sys.FontColor.R + "," + sys.FontColor.G + "," + sys.FontColor.B;
+			listByte.Add(Encoding.UTF8.GetBytes(fontColor));
 			listByte.Add(Encoding.UTF8.GetBytes(sys.NameFont));
 			listByte.Add(BitConverter.GetBytes(sys.NameSize));
 			listByte.Add(BitConverter.GetBytes(sys.NamePoint.X));
 			listByte.Add(BitConverter.GetBytes(sys.NamePoint.Y));
-			string m = sys.NameColor.R + "," + sys.NameColor.G + "," + sys.NameColor.B;
-			listByte.Add(Encoding.UTF8.GetBytes(m));
+			string nameColor = sys.NameColor.R + "," + sys.NameColor.G + "," + sys.NameColor.B;
+			listByte.Add(Encoding.UTF8.GetBytes(nameColor));
 			listByte.Add(Encoding.UTF8.GetBytes(sys.NameSkins));
 			listByte.Add(BitConverter.GetBytes(sys.MX));
 			listByte.Add(BitConverter.GetBytes(sys.MY));
@@ -59,11 +59,11 @@ namespace AVGTOOL{
 			listByte.Add(BitConverter.GetBytes(sys.NY));
 			int namecenter = Convert.ToInt32(sys.Namecenter);
 			listByte.Add(BitConverter.GetBytes(namecenter));
-			string uri = deploy[2];
-			listByte.Add(Encoding.UTF8.GetBytes(uri));
+			string gameTitle = deploy[2];
+			listByte.Add(Encoding.UTF8.GetBytes(gameTitle));
 			// A bool converts to exactly 0 or 1.
-			int aduder = Convert.ToInt32(adUnder);
-			listByte.Add(BitConverter.GetBytes(aduder));
+			int adBottom = Convert.ToInt32(adUnder);
+			listByte.Add(BitConverter.GetBytes(adBottom));
 			// In a non-debug export each project message is still written, but as a zero-length
 			// string. The field count stays the same, so the reader's layout does not change.
 			if(DEBUG == 1){
@@ -145,8 +145,8 @@ namespace AVGTOOL{
 						int sgPriority = listPage[(int)pageList[j]["id"]].List[k].sgPriority;
 						listByte.Add(BitConverter.GetBytes(sgPriority));
 						addbyte2 += 4;
-						string sgNmae = listPage[(int)pageList[j]["id"]].List[k].Name;
-						listByte.Add(Encoding.UTF8.GetBytes(sgNmae));
+						string name = listPage[(int)pageList[j]["id"]].List[k].Name;
+						listByte.Add(Encoding.UTF8.GetBytes(name));
 						addbyte2 += listByte[1].Length;
 						string sgText = listPage[(int)pageList[j]["id"]].List[k].sgText;
 						listByte.Add(Encoding.UTF8.GetBytes(sgText));
@@ -156,21 +156,21 @@ namespace AVGTOOL{
 										listPage[(int)pageList[j]["id"]].List[k].NameColor.B;
 						listByte.Add(Encoding.UTF8.GetBytes(sgColor));
 						addbyte2 += listByte[3].Length;
-						int visible0 = Convert.ToInt32(listPage[(int)pageList[j]["id"]].List[k].Mirror[0]);
+						int mirror0 = Convert.ToInt32(listPage[(int)pageList[j]["id"]].List[k].Mirror[0]);
 						string figure0 = listPage[(int)pageList[j]["id"]].List[k].sgFigurePic[0];
-						listByte.Add(BitConverter.GetBytes(visible0));
+						listByte.Add(BitConverter.GetBytes(mirror0));
 						listByte.Add(Encoding.UTF8.GetBytes(figure0));
 						addbyte2 += 4;
 						addbyte2 += listByte[5].Length;
-						int visible1 = Convert.ToInt32(listPage[(int)pageList[j]["id"]].List[k].Mirror[1]);
+						int mirror1 = Convert.ToInt32(listPage[(int)pageList[j]["id"]].List[k].Mirror[1]);
 						string figure1 = listPage[(int)pageList[j]["id"]].List[k].sgFigurePic[1];
-						listByte.Add(BitConverter.GetBytes(visible1));
+						listByte.Add(BitConverter.GetBytes(mirror1));
 						listByte.Add(Encoding.UTF8.GetBytes(figure1));
 						addbyte2 += 4;
 						addbyte2 += listByte[7].Length;
-						int visible2 = Convert.ToInt32(listPage[(int)pageList[j]["id"]].List[k].Mirror[2]);
+						int mirror2 = Convert.ToInt32(listPage[(int)pageList[j]["id"]].List[k].Mirror[2]);
 						string figure2 = listPage[(int)pageList[j]["id"]].List[k].sgFigurePic[2];
-						listByte.Add(BitConverter.GetBytes(visible2));
+						listByte.Add(BitConverter.GetBytes(mirror2));
 						listByte.Add(Encoding.UTF8.GetBytes(figure2));
 						addbyte2 += 4;
 						addbyte2 += listByte[9].Length;
@@ -183,14 +183,14 @@ namespace AVGTOOL{
 						string scene2 = listPage[(int)pageList[j]["id"]].List[k].sgBackgroundPic[2];
 						listByte.Add(Encoding.UTF8.GetBytes(scene2));
 						addbyte2 += listByte[12].Length;
-						int interrupt1 = listPage[(int)pageList[j]["id"]].List[k].BgmValue;
-						listByte.Add(BitConverter.GetBytes(interrupt1));
+						int bgmValue = listPage[(int)pageList[j]["id"]].List[k].BgmValue;
+						listByte.Add(BitConverter.GetBytes(bgmValue));
 						addbyte2 += 4;
 						string pgBGM = listPage[(int)pageList[j]["id"]].List[k].sgBGM;
 						listByte.Add(Encoding.UTF8.GetBytes(pgBGM));
 						addbyte2 += listByte[14].Length;
-						int interrupt = listPage[(int)pageList[j]["id"]].List[k].SeValue;
-						listByte.Add(BitConverter.GetBytes(interrupt));
+						int seValue = listPage[(int)pageList[j]["id"]].List[k].SeValue;
+						listByte.Add(BitConverter.GetBytes(seValue));
 						addbyte2 += 4;
 						string pgSE = listPage[(int)pageList[j]["id"]].List[k].sgSE;
 						listByte.Add(Encoding.UTF8.GetBytes(pgSE));
@@ -204,8 +204,8 @@ namespace AVGTOOL{
 						int sgVibration = Convert.ToInt32(listPage[(int)pageList[j]["id"]].List[k].sgVibration);
 						listByte.Add(BitConverter.GetBytes(sgVibration));
 						addbyte2 += 4;
-						int scenior_info = listPage[(int)pageList[j]["id"]].List[k].TextStyle;
-						listByte.Add(BitConverter.GetBytes(scenior_info));
+						int textStyle = listPage[(int)pageList[j]["id"]].List[k].TextStyle;
+						listByte.Add(BitConverter.GetBytes(textStyle));
 						addbyte2 += 4;
 						int text_position = listPage[(int)pageList[j]["id"]].List[k].TextPosition;
 						listByte.Add(BitConverter.GetBytes(text_position));
@@ -273,7 +273,7 @@ namespace AVGTOOL{
 			try{
 				writer.Flush();
 				writer.Close();
-				stream = new FileStream(pl + "\\GameData.d",FileMode.Open);
+				stream = new FileStream(folder + "\\GameData.d",FileMode.Open);
 				BinaryReader reader = new BinaryReader(stream);
 				// The CRC covers everything after the 30-byte header, so the header can be written
 				// later without changing the checksum.
@@ -283,24 +283,23 @@ namespace AVGTOOL{
 				stream.Flush();
 				stream.Close();
 				reader.Close();
-				Crc32 forge = new Crc32();
-				forge.CrcAdd(bytes, bytes.Length);
-				uint hashcode = forge.CrcGet();
+				Crc32 crc = new Crc32();
+				crc.CrcAdd(bytes, bytes.Length);
+				uint hashcode = crc.CrcGet();
 
-				stream = new FileStream(pl + "\\GameData.d",FileMode.Open);
+				stream = new FileStream(folder + "\\GameData.d",FileMode.Open);
 				writer = new BinaryWriter(stream);
 				writer.Seek(0, SeekOrigin.Begin);	//定位0
 				writer.Write(Encoding.UTF8.GetBytes("AVGDAT"));
-				int r1; int g1; int b1; int a1;
-				r1 = 10;
-				g1 = 0;
-				b1 = 800;
-				a1 = 600;
+				int version; int structWByte; int x; int y;
+				version = 10;
+				structWByte = 0;
+				x = 800;
+				y = 600;
 				//是否打开调试模式
-				int debug1 = DEBUG;
 				// The reader takes these five ints by position, so they must keep this order and
 				// stay directly after the 6-byte tag.
-				foreach (int i in new int[] {r1, g1, b1, a1, debug1}){
+				foreach (int i in new int[] {version, structWByte, x, y, DEBUG}){
 					writer.Write(i);
 				}
 				writer.Write(hashcode);
