@@ -68,8 +68,8 @@ namespace AVGTOOL
 			int Namecenter = Convert.ToInt32(sys.Namecenter);
 			Configure.Add(BitConverter.GetBytes(Namecenter));
 			
-			string MaterialDirectory = deploy[2];
-			Configure.Add(System.Text.Encoding.UTF8.GetBytes(MaterialDirectory));
+			string gameTitle = deploy[2];
+			Configure.Add(System.Text.Encoding.UTF8.GetBytes(gameTitle));
 			
 			int adBottom = Convert.ToInt32(adUnder);
 			Configure.Add(BitConverter.GetBytes(adBottom));
@@ -117,13 +117,13 @@ namespace AVGTOOL
 			Configure.Clear();
 			
 			//pageList
-			int body = 1;
+			int storyCount = 1;
 			// Story count. Only the story at index num is written.
-			bw.Write(body);
+			bw.Write(storyCount);
 			
 			long[] ByteArray = new long[6];
 			
-			for (i = 0; i < body; i++)
+			for (i = 0; i < storyCount; i++)
 			{
 				// ByteArray[0..2] hold the start of the story, page and command records. Each
 				// record begins with a 4-byte length that is patched once its end
@@ -136,7 +136,7 @@ namespace AVGTOOL
 				Body = Body + stringToBytes.Length;
 				
 				List<Hashtable> p = (List<Hashtable>)storyInfos.List[num]["pageList"];
-				int pc = p.Count;
+				int pageCount = p.Count;
 				
 				Body = Body + 4;
 
@@ -145,7 +145,7 @@ namespace AVGTOOL
 				bw.Write(stringToBytes.Length);
 				bw.Write(stringToBytes);
 
-				bw.Write(pc);
+				bw.Write(pageCount);
 
                 //虚线
 				
@@ -155,7 +155,7 @@ namespace AVGTOOL
 					int tBody = 0;
 					
 					//Seting[5]       /* 0|1, 命令数 */
-					int t_setingLen = listPage[(int)p[j]["id"]].List.Count;
+					int lineCount = listPage[(int)p[j]["id"]].List.Count;
 					tBody = tBody + 4;
 					
 					String = listPage[(int)p[j]["id"]].Name;
@@ -168,7 +168,7 @@ namespace AVGTOOL
 					bw.Write( stringToBytes.Length );
 					bw.Write( stringToBytes );
 					
-					bw.Write( t_setingLen );
+					bw.Write( lineCount );
 					
 					//实线                                /*虚线with实线*/
 					
@@ -196,24 +196,24 @@ namespace AVGTOOL
 						
 						unchecked
 						{
-							int Mirror4 = Convert.ToInt32(listPage[(int)p[j]["id"]].List[k].Mirror[0]);
-							string fStr4 = listPage[(int)p[j]["id"]].List[k].sgFigurePic[0];
-							Configure.Add(BitConverter.GetBytes(Mirror4));
-							Configure.Add(Encoding.UTF8.GetBytes(fStr4));
+							int mirror0 = Convert.ToInt32(listPage[(int)p[j]["id"]].List[k].Mirror[0]);
+							string figure0 = listPage[(int)p[j]["id"]].List[k].sgFigurePic[0];
+							Configure.Add(BitConverter.GetBytes(mirror0));
+							Configure.Add(Encoding.UTF8.GetBytes(figure0));
 							lBody = lBody + 4;
 							lBody = lBody + Configure[5].Length;
 							
-							int Mirror5 = Convert.ToInt32(listPage[(int)p[j]["id"]].List[k].Mirror[1]);
-							string fStr5 = listPage[(int)p[j]["id"]].List[k].sgFigurePic[1];
-							Configure.Add(BitConverter.GetBytes(Mirror5));
-							Configure.Add(Encoding.UTF8.GetBytes(fStr5));
+							int mirror1 = Convert.ToInt32(listPage[(int)p[j]["id"]].List[k].Mirror[1]);
+							string figure1 = listPage[(int)p[j]["id"]].List[k].sgFigurePic[1];
+							Configure.Add(BitConverter.GetBytes(mirror1));
+							Configure.Add(Encoding.UTF8.GetBytes(figure1));
 							lBody = lBody + 4;
 							lBody = lBody + Configure[7].Length;
 							
-							int Mirror6 = Convert.ToInt32(listPage[(int)p[j]["id"]].List[k].Mirror[2]);
-							string fStr6 = listPage[(int)p[j]["id"]].List[k].sgFigurePic[2];
-							Configure.Add(BitConverter.GetBytes(Mirror6));
-							Configure.Add(Encoding.UTF8.GetBytes(fStr6));
+							int mirror2 = Convert.ToInt32(listPage[(int)p[j]["id"]].List[k].Mirror[2]);
+							string figure2 = listPage[(int)p[j]["id"]].List[k].sgFigurePic[2];
+							Configure.Add(BitConverter.GetBytes(mirror2));
+							Configure.Add(Encoding.UTF8.GetBytes(figure2));
 							lBody = lBody + 4;
 							lBody = lBody + Configure[9].Length;
 						}
@@ -231,16 +231,16 @@ namespace AVGTOOL
 						
 						
 						{
-							int sgBGM = listPage[(int)p[j]["id"]].List[k].BgmValue;
-							Configure.Add(BitConverter.GetBytes(sgBGM));
+							int bgmValue = listPage[(int)p[j]["id"]].List[k].BgmValue;
+							Configure.Add(BitConverter.GetBytes(bgmValue));
 							lBody = lBody + 4;
 								
 							String = listPage[(int)p[j]["id"]].List[k].sgBGM;
 							Configure.Add(Encoding.UTF8.GetBytes(String));
 							lBody = lBody + Configure[14].Length;
 							
-							int sgSE = listPage[(int)p[j]["id"]].List[k].SeValue;
-							Configure.Add(BitConverter.GetBytes(sgSE));
+							int seValue = listPage[(int)p[j]["id"]].List[k].SeValue;
+							Configure.Add(BitConverter.GetBytes(seValue));
 							lBody = lBody + 4;
 								
 							String = listPage[(int)p[j]["id"]].List[k].sgSE;
@@ -372,7 +372,7 @@ namespace AVGTOOL
 					
 					Crc32 crc32 = new Crc32();
 					crc32.CrcAdd(contents, contents.Length);
-					UInt32 NewCode = crc32.CrcGet();
+					UInt32 checksum = crc32.CrcGet();
 
 					fs = new FileStream(path + "\\GameData.d", FileMode.Open);
 					bw = new BinaryWriter(fs);
@@ -385,19 +385,19 @@ namespace AVGTOOL
 					// CRC.
 					bw.Write(System.Text.Encoding.UTF8.GetBytes("AVGDAT"));
 					
-					int windowMode = 10;
-					int x = 0;
-					int y = 800;
-					int width = 600;
-					int nScale = 1;
+					int version = 10;
+					int structWByte = 0;
+					int x = 800;
+					int y = 600;
+					int gametype = 1;
 					// These header values are fixed here and do not come from sys.
-					int[] gameSet ={windowMode, x, y, width, nScale};
+					int[] gameSet ={version, structWByte, x, y, gametype};
 					foreach (int p1 in gameSet)
 					{
 						bw.Write(p1);
 					}
 					
-					bw.Write(NewCode);
+					bw.Write(checksum);
 					bw.Flush();
 					br.Close();
 					fs.Close();
