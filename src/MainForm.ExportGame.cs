@@ -62,8 +62,8 @@ namespace AVGTOOL
 
             string windowtitle = deploy[2];
             list.Add(Encoding.UTF8.GetBytes(windowtitle));
-            int addunder = Convert.ToInt32(adUnder);
-            list.Add(BitConverter.GetBytes(addunder));
+            int adBottom = Convert.ToInt32(adUnder);
+            list.Add(BitConverter.GetBytes(adBottom));
 
             if (DEBUG == 1)
             {
@@ -102,8 +102,8 @@ namespace AVGTOOL
                 }
             }
             list.Clear();
-            int totalStorySize = storyInfos.List.Count;
-            bw.Write(totalStorySize);
+            int count = storyInfos.List.Count;
+            bw.Write(count);
             long[] pos = new long[6];
             for (int i = 0; i < storyInfos.List.Count; i++)
             {
@@ -113,18 +113,18 @@ namespace AVGTOOL
                 byte[] storyName_b = Encoding.UTF8.GetBytes(storyName);
                 StorySize += storyName_b.Length;
                 List<Hashtable> pageList = (List<Hashtable>)storyInfos.List[i]["pageList"];
-                totalStorySize = pageList.Count;
+                count = pageList.Count;
                 StorySize += 4;
 
                 bw.Seek((int)pos[0] + 4, SeekOrigin.Begin);
                 bw.Write(storyName_b.Length);
                 bw.Write(storyName_b);
-                bw.Write(totalStorySize);
+                bw.Write(count);
                 for (int j = 0; j < pageList.Count; j++)
                 {
                     pos[1] = bw.BaseStream.Position;
                     Int32 pageSize = 0;
-                    totalStorySize = listPage[(int)pageList[j]["id"]].List.Count;
+                    count = listPage[(int)pageList[j]["id"]].List.Count;
                     pageSize += 4;
                     string pageName = listPage[(int)pageList[j]["id"]].Name;
                     byte[] pageName_b = Encoding.UTF8.GetBytes(pageName);
@@ -133,7 +133,7 @@ namespace AVGTOOL
                     bw.Seek((int)pos[1] + 4, SeekOrigin.Begin);
                     bw.Write(pageName_b.Length);
                     bw.Write(pageName_b);
-                    bw.Write(totalStorySize);
+                    bw.Write(count);
                     for (int k = 0; k < listPage[(int)pageList[j]["id"]].List.Count; k++)
                     {
                         pos[2] = bw.BaseStream.Position;
@@ -142,8 +142,8 @@ namespace AVGTOOL
                         Int32 sgPriority = listPage[(int)pageList[j]["id"]].List[k].sgPriority;
                         list.Add(BitConverter.GetBytes(sgPriority));
                         _bytesCount += 4;
-                        string Name = listPage[(int)pageList[j]["id"]].List[k].Name;
-                        list.Add(Encoding.UTF8.GetBytes(Name));
+                        string name = listPage[(int)pageList[j]["id"]].List[k].Name;
+                        list.Add(Encoding.UTF8.GetBytes(name));
                         _bytesCount += list[1].Length;
                         string sgText = listPage[(int)pageList[j]["id"]].List[k].sgText;
                         list.Add(Encoding.UTF8.GetBytes(sgText));
