@@ -58,33 +58,33 @@ namespace AVGTOOL.Other
             data.nameColor = new int[] { system.NameColor.R, system.NameColor.G, system.NameColor.B };
             // Text colour as six lower-case hex digits, two per channel, for ConvertMsg: (255, 8,
             // 0) gives "ff0800".
-            string r = Convert.ToString(Convert.ToInt32(data.textColor[0]), 16);
-            string g = Convert.ToString(Convert.ToInt32(data.textColor[1]), 16);
-            string b = Convert.ToString(Convert.ToInt32(data.textColor[2]), 16);
+            string r = Convert.ToString(data.textColor[0], 16);
+            string g = Convert.ToString(data.textColor[1], 16);
+            string b = Convert.ToString(data.textColor[2], 16);
             // Single-digit channels are padded so each takes two digits; 8 becomes "08".
             if (r.Length < 2) r = "0" + r;
             if (g.Length < 2) g = "0" + g;
             if (b.Length < 2) b = "0" + b;
             string sysColor = r + g + b;
-            List<object> storise = new List<object>();
+            List<object> storyData = new List<object>();
             for (int i = 0; i < stories.List.Count; i++)
             {
                 // Each "pageList" entry is a Hashtable whose "id" names the saved object
                 // "page"+id.
-                List<Hashtable> storylist = (List<Hashtable>)stories.List[i]["pageList"];
+                List<Hashtable> pageList = (List<Hashtable>)stories.List[i]["pageList"];
                 //加剧情
                 List<object> story = new List<object>();
                 // Last music name within this story, reset for each story. While it holds "(无)",
                 // further "(无)" entries emit no second stop; "" means keep whatever is playing.
                 string bgm = "";
                 //加场景操作指令
-                for (int p = 0; p < storylist.Count; p++)
+                for (int p = 0; p < pageList.Count; p++)
                 {
                     //读取场景
-                    page pagecode = (page)MainForm.save_hash.loadObject("page" + (int)storylist[p]["id"]);
+                    page currentPage = (page)MainForm.save_hash.loadObject("page" + (int)pageList[p]["id"]);
                     List<object> pageCode = new List<object>();
                     int line = 0;
-                    for (int op = 0; op < pagecode.List.Count; op++)
+                    for (int op = 0; op < currentPage.List.Count; op++)
                     {
                         AVGTOOL.Entity.Message prepg = null;
                         // prepg is null only for the first message of a page, which loads every
@@ -92,9 +92,9 @@ namespace AVGTOOL.Other
                         // previous message.
                         if (op > 0)
                         {
-                            prepg = pagecode.List[op - 1];
+                            prepg = currentPage.List[op - 1];
                         }
-                        AVGTOOL.Entity.Message pg = pagecode.List[op];
+                        AVGTOOL.Entity.Message pg = currentPage.List[op];
                         pageCode.Add(new object[] { 1073, line, new object[] { 0 } });
                         //加入等待
                         if (pg.Wait > 0)
@@ -294,10 +294,10 @@ namespace AVGTOOL.Other
                     story.Add(pageCode.ToArray());
 
                 }
-                storise.Add(story.ToArray());
+                storyData.Add(story.ToArray());
 
             }
-            data.storyData = storise.ToArray();
+            data.storyData = storyData.ToArray();
 
 
 
@@ -320,7 +320,6 @@ namespace AVGTOOL.Other
             // Copies the text one character at a time, rewriting colour tags: "\c[r,g,b]" becomes
             // hex and "\c[#]" the system colour; other text passes unchanged. Empty input yields
             // "".
-            string msg2 = (string)msg.Clone();
             string value = "";
             if (msg != "")
             {
