@@ -10,25 +10,17 @@ namespace AVGTOOL.Other
         public static byte[] writeString(string s)
         {
 
-            byte[] data = System.Text.Encoding.UTF8.GetBytes(s);
-
-
-
-            return data;
+            return System.Text.Encoding.UTF8.GetBytes(s);
         }
         public static byte[] writeInt32(int i)
         {
-            Int32 v = i;
             // Four bytes in the machine's byte order.
-            byte[] data = BitConverter.GetBytes(v);
-            return data;
+            return BitConverter.GetBytes(i);
         }
         public static byte[] writeBool(bool bl)
         {
             // A bool becomes a four-byte int, 1 or 0.
-            byte[] data = BitConverter.GetBytes(Convert.ToInt32(bl));
-
-            return data;
+            return BitConverter.GetBytes(Convert.ToInt32(bl));
         }
 
     }
