@@ -19,7 +19,7 @@ namespace AVGTOOL
 			FileStream fs = new FileStream(path + "\\GameData.d", FileMode.Create);
 			BinaryWriter bw;
 			int i, j, k;
-			int Header;
+			int settingsSize;
 			int Body;
 			List<byte[]> Configure = new List<byte[]>();
 			
@@ -82,26 +82,26 @@ namespace AVGTOOL
 				Configure.Add(ByteString);
 			}
 			
-			Header = 0;
+			settingsSize = 0;
 			for( i = 0; i < Configure.Count; i++ )
 			{
 				// These indices are the fixed-size numeric entries, written without a length
 				// prefix. Every other entry is a string and gets a 4-byte length first. This list
-				// must match the Add order above and the write loop below, or Header will not
+				// must match the Add order above and the write loop below, or settingsSize will not
 				// equal the bytes actually written.
 				if( i == 8 || i == 9 || i == 10 || i == 11 || i == 12 || i == 14 || i == 15 || i == 16 || i == 19 || i == 20 || i == 21 || i == 24 || i == 25 || i == 26 || i == 27 || i == 28 || i == 30 )
 				{
-					Header = Header + Configure[i].Length;
+					settingsSize = settingsSize + Configure[i].Length;
 				}
 				else
 				{
-					Header = Header + 4 + Configure[i].Length;
+					settingsSize = settingsSize + 4 + Configure[i].Length;
 				}
 			}
 			
-			// Header is the byte size of the settings block that follows, not counting this int
+			// settingsSize is the byte size of the settings block that follows, not counting this int
 			// itself.
-			bw.Write(Header);
+			bw.Write(settingsSize);
 			for( i = 0; i < Configure.Count; i++ )
 			{
 				if( i == 8 || i == 9 || i == 10 || i == 11 || i == 12 || i == 14 || i == 15 || i == 16 || i == 19 || i == 20 || i == 21 || i == 24 || i == 25 || i == 26 || i == 27 || i == 28 || i == 30)
