@@ -386,10 +386,10 @@ namespace AVGTOOL
                 StoryNode treeNode = (StoryNode)MaintreeView.Nodes[0].Nodes[i];
                 for (int j = 0; j < treeNode.Nodes.Count; j++)
                 {
-                    StoryNode ssa = (StoryNode)MaintreeView.Nodes[0].Nodes[i].Nodes[j];
-                    if (ssa.storyId == index)
+                    StoryNode pageNode = (StoryNode)MaintreeView.Nodes[0].Nodes[i].Nodes[j];
+                    if (pageNode.storyId == index)
                     {
-                        MaintreeView.SelectedNode = ssa;
+                        MaintreeView.SelectedNode = pageNode;
                         break;
                     }
                 }
@@ -405,7 +405,7 @@ namespace AVGTOOL
         /// <param name="to"></param>
         public void shiftText(int type, string from, string to)
         {
-            int coo = 0;
+            int replaced = 0;
             // Type 0 renames speakers whose name equals from exactly. Any other type replaces
             // substrings in the dialogue text.
             if (type == 0)
@@ -417,7 +417,7 @@ namespace AVGTOOL
                         if (from == listPage[i].List[j].Name)
                         {
                             listPage[i].List[j].Name = to;
-                            coo++;
+                            replaced++;
                         }
                     }
                 }
@@ -428,7 +428,7 @@ namespace AVGTOOL
                 {
                     for (int j = 0; j < listPage[i].List.Count; j++)
                     {
-                        // coo counts events changed, not occurrences. Replacing "a" in "aaa"
+                        // replaced counts events changed, not occurrences. Replacing "a" in "aaa"
                         // counts once.
                         if (listPage[i].List[j].sgText.LastIndexOf(@from) != -1)
                         {
@@ -436,13 +436,13 @@ namespace AVGTOOL
 
                             strTemp = strTemp.Replace(@from, to);
                             listPage[i].List[j].sgText = strTemp;
-                            coo++;
+                            replaced++;
                         }
 
                     }
                 }
             }
-            if (coo > 0)
+            if (replaced > 0)
             {
                 // Only the current page is reloaded into listEvent. Other pages were edited
                 // directly in listPage.
@@ -452,7 +452,7 @@ namespace AVGTOOL
             }
             // The summary is shown even when nothing was replaced.
             System.Media.SystemSounds.Hand.Play();
-            MessageBox.Show("替换完毕，共替换" + coo + "处", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            MessageBox.Show("替换完毕，共替换" + replaced + "处", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
 
         /// <summary>
@@ -462,8 +462,8 @@ namespace AVGTOOL
         {
             // seekIng is set before the dialog opens and is not cleared in this method.
             seekIng = true;
-            replaceWindow findW = new replaceWindow(this);
-            findW.ShowDialog();
+            replaceWindow replaceW = new replaceWindow(this);
+            replaceW.ShowDialog();
             eventListPanel.select = false;
             eventListPanel.ctrl = false;
         }
@@ -498,7 +498,7 @@ namespace AVGTOOL
                 g.Dispose();
                 attributes.Dispose();
 
-                return (System.Drawing.Image)bitmap;
+                return bitmap;
             }
             catch
             {
