@@ -353,10 +353,10 @@ namespace AVGTOOL
             if (!splitContainerMain.Visible)
             {
 
-                newObjWin newObjwin = new newObjWin(this);
-                newObjwin.ShowDialog();//弹出新建向导窗口
+                newObjWin wizard = new newObjWin(this);
+                wizard.ShowDialog();//弹出新建向导窗口
 
-                if (newObjwin.SetupObj())//如果工程创建成功
+                if (wizard.SetupObj())//如果工程创建成功
                 {
                     showWork();//显示工作区
 
@@ -394,10 +394,10 @@ namespace AVGTOOL
                     }
                     splitContainerMain.Visible = false;//关闭工作区
 
-                    newObjWin newObjwin = new newObjWin(this);
-                    newObjwin.ShowDialog();//弹出新建向导窗口
+                    newObjWin wizard = new newObjWin(this);
+                    wizard.ShowDialog();//弹出新建向导窗口
 
-                    if (newObjwin.SetupObj())//如果工程创建成功
+                    if (wizard.SetupObj())//如果工程创建成功
                     {
                         ms = new Message();
 
@@ -567,10 +567,10 @@ namespace AVGTOOL
             int sum = 0;
             foreach (page p in listPage)
             {
-                foreach (Message ms in p.List)
+                foreach (Message message in p.List)
                 {
-                    sum = sum + ms.Name.Length;
-                    sum = sum + ms.sgText.Length;
+                    sum = sum + message.Name.Length;
+                    sum = sum + message.sgText.Length;
                 }
             }
             return sum;
@@ -745,9 +745,9 @@ namespace AVGTOOL
                 if (File.Exists(infsPath))
                 {
                     StreamReader sr = new StreamReader(infsPath);
-                    string a = sr.ReadLine();
+                    string scriptVersion = sr.ReadLine();
                     sr.Close();
-                    if (Convert.ToInt32(a) < Convert.ToInt32(versionNum))
+                    if (Convert.ToInt32(scriptVersion) < Convert.ToInt32(versionNum))
                     {//更新资源
                         copyScripts();
                         StreamWriter sw = new StreamWriter(infsPath);
