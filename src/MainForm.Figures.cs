@@ -131,29 +131,29 @@ namespace AVGTOOL
         /// <param name="f"></param>
         private void titleNameChange(bool f)
         {
-            string text; 
-            string text2;
+            string owner; 
+            string payment;
             if (bOwnProject)
             {
-                text = "自己";
+                owner = "自己";
             }
             else
             {
-                text = "他人";
+                owner = "他人";
             }
             if (bFreeProject)
             {
-                text2 = "免费";
+                payment = "免费";
             }
             else
             {
-                text2 = "付费";
+                payment = "付费";
             }
             // For example " [自己/免费]".
-            string text3 = " [" + text + "/" + text2 + "]";
+            string tag = " [" + owner + "/" + payment + "]";
             if(f)
             {                
-                Text = "彩虹文字游戏制作精灵v1.16 - " + deploy[2] + text3;
+                Text = "彩虹文字游戏制作精灵v1.16 - " + deploy[2] + tag;
             }
             else
             {
@@ -163,7 +163,7 @@ namespace AVGTOOL
                 {
                     return;
                 }
-                Text = "彩虹文字游戏制作精灵v1.16 - " + deploy[2] + "*" + text3;
+                Text = "彩虹文字游戏制作精灵v1.16 - " + deploy[2] + "*" + tag;
             }
         }
 
@@ -181,18 +181,18 @@ namespace AVGTOOL
                 return null;
             }
 
-            Stream isp = File.Open(path, FileMode.Open);
+            Stream file = File.Open(path, FileMode.Open);
 
             // An image read from a stream needs that stream for its whole life, so it reads a copy
             // in memory that is never closed, and the file is closed even when reading fails.
             MemoryStream copy = new MemoryStream();
             try
             {
-                isp.CopyTo(copy);
+                file.CopyTo(copy);
             }
             finally
             {
-                isp.Close();
+                file.Close();
             }
 
             System.Drawing.Image image = System.Drawing.Image.FromStream(copy);
