@@ -42,7 +42,7 @@ namespace AVGTOOL
                     // The new chapter id is one more than the id of the last chapter record, not
                     // the chapter count. If the last id is 4, the new id is 5 even when fewer
                     // chapters remain. The list must hold at least one chapter.
-                    int count = (int)storyInfos.List[storyInfos.List.Count-1]["id"];
+                    int lastId = (int)storyInfos.List[storyInfos.List.Count-1]["id"];
 
                     List<Hashtable> pageInfos = new List<Hashtable>();
                     Hashtable pageInfo = new Hashtable();
@@ -50,23 +50,23 @@ namespace AVGTOOL
                     // below, so the id and the listPage position agree.
                     pageInfo.Add("id", listPage.Count);
                     pageInfo.Add("name", "第1段");
-                    pageInfo.Add("parent", count + 1);
+                    pageInfo.Add("parent", lastId + 1);
                     pageInfos.Add(pageInfo);
 
                     Hashtable storyInfo = new Hashtable();
-                    storyInfo.Add("id", count + 1);
+                    storyInfo.Add("id", lastId + 1);
                     storyInfo.Add("name", nENode.Name1);
                     storyInfo.Add("pageList" , pageInfos);
 
                     storyInfos.List.Add(storyInfo);
 
-                    StoryNode node = new StoryNode(nENode.Name1, (int)count + 1);
+                    StoryNode node = new StoryNode(nENode.Name1, lastId + 1);
 
                     // This reads back the record just appended, so the tree child carries the same
                     // name and id as the page record.
                     List<Hashtable> list = (List<Hashtable>)storyInfos.List[storyInfos.List.Count-1]["pageList"];
-                    StoryNode tnd = new StoryNode((string)list[list.Count - 1]["name"], listPage.Count);
-                    node.Nodes.Add(tnd);
+                    StoryNode pageNode = new StoryNode((string)list[list.Count - 1]["name"], listPage.Count);
+                    node.Nodes.Add(pageNode);
 
                     page page = new page();
                     page.Name = (string)list[list.Count - 1]["name"];
@@ -77,7 +77,7 @@ namespace AVGTOOL
                     // read as the children of MaintreeView.Nodes[0].
                     MaintreeView.SelectedNode.Nodes.Add(node);
                     // Selecting the new segment moves the editor onto the new page.
-                    MaintreeView.SelectedNode = tnd;
+                    MaintreeView.SelectedNode = pageNode;
                 }
                 activatingHotKey();
             }
@@ -100,27 +100,27 @@ namespace AVGTOOL
                 nENode.ShowDialog();
                 if (nENode.OK1)
                 {
-                    int coo;
+                    int chapterId;
                     // A level-2 node is a segment, so the chapter id comes from its parent.
                     if (storyNode.Level == 2)
                     {
-                        coo = ((StoryNode)storyNode.Parent).storyId;
+                        chapterId = ((StoryNode)storyNode.Parent).storyId;
                     }
                     else
                     {
-                        coo = storyNode.storyId;
+                        chapterId = storyNode.storyId;
                     }
 
                     for (int i = 0; i < storyInfos.List.Count; i++)//找对应关系
                     {
-                        if ((int)storyInfos.List[i]["id"] == coo)
+                        if ((int)storyInfos.List[i]["id"] == chapterId)
                         {
                             List<Hashtable> list = (List<Hashtable>)storyInfos.List[i]["pageList"];
 
                             Hashtable pageInfo = new Hashtable();
                             pageInfo.Add("id", listPage.Count);
                             pageInfo.Add("name", nENode.Name1);
-                            pageInfo.Add("parent", coo);
+                            pageInfo.Add("parent", chapterId);
                             list.Add(pageInfo);
 
                             // The stored list is replaced by a deep copy, so later changes to the
@@ -131,26 +131,26 @@ namespace AVGTOOL
                         }
                     }
 
-                    TreeNode treeNode2;
+                    TreeNode chapterNode;
                     if(storyNode.Level == 2)
                     {
-                        treeNode2 = storyNode.Parent;
+                        chapterNode = storyNode.Parent;
                     }
                     else
                     {
-                        treeNode2 = storyNode;
+                        chapterNode = storyNode;
                     }
 
                     // The tree node id equals the index the new page gets in listPage, because the
                     // page is appended after this.
-                    StoryNode ssa = new StoryNode(nENode.Name1, listPage.Count);
-                    treeNode2.Nodes.Add(ssa);
+                    StoryNode pageNode = new StoryNode(nENode.Name1, listPage.Count);
+                    chapterNode.Nodes.Add(pageNode);
 
                     page page = new page();
                     page.Name = nENode.Name1;
                     listPage.Add(page);
 
-                    MaintreeView.SelectedNode = ssa;
+                    MaintreeView.SelectedNode = pageNode;
                     
                 }
                 activatingHotKey();
@@ -199,13 +199,13 @@ namespace AVGTOOL
                     // searched. The break ends only the inner loop.
                     for (int i = 0; i < storyInfos.List.Count; i++)
                     {
-                        List<Hashtable> coo2 = (List<Hashtable>)storyInfos.List[i]["pageList"];
-                        for (int j = 0; j < coo2.Count; j++)
+                        List<Hashtable> pageList = (List<Hashtable>)storyInfos.List[i]["pageList"];
+                        for (int j = 0; j < pageList.Count; j++)
                         {
-                            if (storyNode.storyId == (int)coo2[j]["id"])
+                            if (storyNode.storyId == (int)pageList[j]["id"])
                             {
-                                coo2[j]["name"] = nENode.Name1;
-                                storyInfos.List[i]["pageList"] = coo2;
+                                pageList[j]["name"] = nENode.Name1;
+                                storyInfos.List[i]["pageList"] = pageList;
                                 break;
                             }
                         }
@@ -235,7 +235,7 @@ namespace AVGTOOL
         {
             string text = sender.ToString();
             StoryNode selNode = (StoryNode)MaintreeView.SelectedNode;
-            int coo = selNode.storyId;
+            int id = selNode.storyId;
 
             if (text == "删除章节")
             {
@@ -253,7 +253,7 @@ namespace AVGTOOL
                     // valid for the pages that remain.
                     for (int i = 0; i < storyInfos.List.Count; i++)
                     {
-                        if (coo == (int)storyInfos.List[i]["id"])
+                        if (id == (int)storyInfos.List[i]["id"])
                         {
                             storyInfos.List.RemoveAt(i);
                         }
@@ -274,16 +274,16 @@ namespace AVGTOOL
                 {
                     for (int i = 0; i < storyInfos.List.Count; i++)
                     {
-                        List<Hashtable> coo2 = (List<Hashtable>)storyInfos.List[i]["pageList"];
+                        List<Hashtable> pageList = (List<Hashtable>)storyInfos.List[i]["pageList"];
 
-                        for (int j = 0; j < coo2.Count; j++)
+                        for (int j = 0; j < pageList.Count; j++)
                         {
-                            if (coo == (int)coo2[j]["id"])
+                            if (id == (int)pageList[j]["id"])
                             {
-                                coo2.RemoveAt(j);
+                                pageList.RemoveAt(j);
                                 // The chapter's pageList is replaced with a deep copy after the
                                 // removal.
-                                storyInfos.List[i]["pageList"] = (List<Hashtable>)DeepCopy(coo2);
+                                storyInfos.List[i]["pageList"] = (List<Hashtable>)DeepCopy(pageList);
                                 break;
                             }
                         }
