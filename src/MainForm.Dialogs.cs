@@ -124,20 +124,20 @@ namespace AVGTOOL
             activatingHotKey();
         }
 
-        private void FigureSet(int num, string name)
+        private void FigureSet(int num, string title)
         {
             closeHotKey();
 
-            string name2 = ms.sgFigurePic[num];
+            string current = ms.sgFigurePic[num];
             eventImageBoard imageDia;
             // An empty slot opens the dialog with "(无)" preselected and fade on.
-            if (name2 != "")
+            if (current != "")
             {
-                imageDia = new eventImageBoard(this, name, ms.FigureFade[num], 1, name2,ms.Mirror[num],false, ms.Opacity[num]);
+                imageDia = new eventImageBoard(this, title, ms.FigureFade[num], 1, current,ms.Mirror[num],false, ms.Opacity[num]);
             }
             else
             {
-                imageDia = new eventImageBoard(this, name, true, 1, "(无)", false, false, false);
+                imageDia = new eventImageBoard(this, title, true, 1, "(无)", false, false, false);
             }
             imageDia.ShowDialog();
 
@@ -214,21 +214,21 @@ namespace AVGTOOL
             activatingHotKey();
         }
 
-        private void BackgroundSet(int num, string name,int type)
+        private void BackgroundSet(int num, string title,int type)
         {
             closeHotKey();
 
-            string name2 = ms.sgBackgroundPic[num];
+            string current = ms.sgBackgroundPic[num];
             eventImageBoard imageDia;
-            if (name2 != "")
+            if (current != "")
             {
                 // The Cgswitch state is handed to the dialog so it can show the current CG
                 // setting.
-                imageDia = new eventImageBoard(this, name, ms.BackFade[num], type, name2,false, ms.Cgswitch,false);
+                imageDia = new eventImageBoard(this, title, ms.BackFade[num], type, current,false, ms.Cgswitch,false);
             }
             else
             {
-                imageDia = new eventImageBoard(this, name, true, type, "(无)", false, false, false);
+                imageDia = new eventImageBoard(this, title, true, type, "(无)", false, false, false);
             }
             imageDia.ShowDialog();
 
