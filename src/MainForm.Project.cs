@@ -85,9 +85,9 @@ namespace AVGTOOL
         {
             Hashtable setup = new Hashtable();
 
-            int s = (int)WindowState;
-            if (s == 1) s = 0;
-            setup.Add("MAX", s);
+            int state = (int)WindowState;
+            if (state == 1) state = 0;
+            setup.Add("MAX", state);
             if (path.Length > 0)
             {
                 setup.Add("ITEM", path + "\\avgEditor.avgmaker");
