@@ -15,7 +15,7 @@ namespace AVGTOOL
 
     public partial class MainForm : Form
     {
-        private void writePage(int num1, int num2)
+        private void writePage(int storyIndex, int pageIndex)
         {
             newObjWin.setup_setting_ini(MainForm.path, MainForm.deploy[2]);
             FileStream stream = new FileStream(MainForm.path + @"\GameData.d", FileMode.Create);
@@ -36,46 +36,42 @@ namespace AVGTOOL
             list.Add(BitConverter.GetBytes(this.sys.ButtonX));
             list.Add(BitConverter.GetBytes(this.sys.ButtonY));
             list.Add(BitConverter.GetBytes(this.sys.ButtonIndex));
-            int num3 = Convert.ToInt32(this.sys.OpenCG);
-            int num4 = Convert.ToInt32(this.sys.OpenBGM);
-            list.Add(BitConverter.GetBytes(num3));
-            list.Add(BitConverter.GetBytes(num4));
+            int openCG = Convert.ToInt32(this.sys.OpenCG);
+            int openBGM = Convert.ToInt32(this.sys.OpenBGM);
+            list.Add(BitConverter.GetBytes(openCG));
+            list.Add(BitConverter.GetBytes(openBGM));
             list.Add(Encoding.UTF8.GetBytes(this.sys.FontName));
             list.Add(BitConverter.GetBytes(this.sys.FontSize));
-            // list, item and list3 all refer to the same List. Clearing it here or in the event
-            // loop clears it for every one of these names.
-            List<byte[]> item = list;
-            item.Add(BitConverter.GetBytes(this.sys.TextPoint.X));
-            item.Add(BitConverter.GetBytes(this.sys.TextPoint.Y));
+            list.Add(BitConverter.GetBytes(this.sys.TextPoint.X));
+            list.Add(BitConverter.GetBytes(this.sys.TextPoint.Y));
             string txt = this.sys.FontColor.R.ToString() + "," + this.sys.FontColor.G.ToString() + "," + this.sys.FontColor.B.ToString();
-            item.Add(Encoding.UTF8.GetBytes(txt));
-            item.Add(Encoding.UTF8.GetBytes(this.sys.NameFont));
-            item.Add(BitConverter.GetBytes(this.sys.NameSize));
-            List<byte[]> list3 = item;
-            list3.Add(BitConverter.GetBytes(this.sys.NamePoint.X));
-            list3.Add(BitConverter.GetBytes(this.sys.NamePoint.Y));
-            string text3 = this.sys.NameColor.R.ToString() + "," + this.sys.NameColor.G.ToString() + "," + this.sys.NameColor.B.ToString();
-            list3.Add(Encoding.UTF8.GetBytes(text3));
-            list3.Add(Encoding.UTF8.GetBytes(this.sys.NameSkins));
-            list3.Add(BitConverter.GetBytes(this.sys.MX));
-            list3.Add(BitConverter.GetBytes(this.sys.MY));
-            list3.Add(BitConverter.GetBytes(this.sys.NX));
-            list3.Add(BitConverter.GetBytes(this.sys.NY));
-            int num5 = Convert.ToInt32(this.sys.Namecenter);
-            list3.Add(BitConverter.GetBytes(num5));
-            string s = MainForm.deploy[2];
-            list3.Add(Encoding.UTF8.GetBytes(s));
-            int num6 = Convert.ToInt32(MainForm.adUnder);
-            list3.Add(BitConverter.GetBytes(num6));
+            list.Add(Encoding.UTF8.GetBytes(txt));
+            list.Add(Encoding.UTF8.GetBytes(this.sys.NameFont));
+            list.Add(BitConverter.GetBytes(this.sys.NameSize));
+            list.Add(BitConverter.GetBytes(this.sys.NamePoint.X));
+            list.Add(BitConverter.GetBytes(this.sys.NamePoint.Y));
+            string nameColor = this.sys.NameColor.R.ToString() + "," + this.sys.NameColor.G.ToString() + "," + this.sys.NameColor.B.ToString();
+            list.Add(Encoding.UTF8.GetBytes(nameColor));
+            list.Add(Encoding.UTF8.GetBytes(this.sys.NameSkins));
+            list.Add(BitConverter.GetBytes(this.sys.MX));
+            list.Add(BitConverter.GetBytes(this.sys.MY));
+            list.Add(BitConverter.GetBytes(this.sys.NX));
+            list.Add(BitConverter.GetBytes(this.sys.NY));
+            int nameCenter = Convert.ToInt32(this.sys.Namecenter);
+            list.Add(BitConverter.GetBytes(nameCenter));
+            string materialDir = MainForm.deploy[2];
+            list.Add(Encoding.UTF8.GetBytes(materialDir));
+            int adBottom = Convert.ToInt32(MainForm.adUnder);
+            list.Add(BitConverter.GetBytes(adBottom));
             // Each projectMsg entry contributes an empty string, which is written as a length of 0
             // with no bytes.
             for (int j = 0; j < this.projectMsg.Length; j++)
             {
                 byte[] bytes = Encoding.UTF8.GetBytes("");
-                list3.Add(bytes);
+                list.Add(bytes);
             }
-            int num7 = 0;
-            for (int k = 0; k < list3.Count; k++)
+            int blockSize = 0;
+            for (int k = 0; k < list.Count; k++)
             {
                 // The indices listed here are the numeric fields (ButtonX through NY, Namecenter,
                 // adUnder). They are written raw, without a length prefix, while every string gets
@@ -85,57 +81,58 @@ namespace AVGTOOL
                 {
                     // A string costs 4 bytes of length plus its UTF-8 bytes. For example, "bg.png"
                     // adds 4 + 6 = 10 bytes. An empty string adds only the 4-byte zero length.
-                    num7 += 4 + list3[k].Length;
+                    blockSize += 4 + list[k].Length;
                 }
                 else
                 {
-                    num7 += list3[k].Length;
+                    blockSize += list[k].Length;
                 }
             }
             // Block size: the exact number of bytes that the loop below writes after this Int32.
-            writer.Write(num7);
-            for (int m = 0; m < list3.Count; m++)
+            writer.Write(blockSize);
+            for (int m = 0; m < list.Count; m++)
             {
                 if ((((((m != 8) && (m != 9)) && ((m != 10) && (m != 11))) && (((m != 12) && (m != 14)) && ((m != 15) && (m != 0x10)))) && (((m != 0x13) && (m != 20)) && ((m != 0x15) && (m != 0x18)))) && (((((m != 0x19) && (m != 0x1a)) && ((m != 0x1b) && (m != 0x1c))) && (m != 0x1e)) && (m != 30)))
                 {
-                    writer.Write(list3[m].Length);
-                    writer.Write(list3[m]);
+                    writer.Write(list[m].Length);
+                    writer.Write(list[m]);
                 }
                 else
                 {
-                    writer.Write(list3[m]);
+                    writer.Write(list[m]);
                 }
             }
-            list3.Clear();
-            // Scene count is fixed at 1. Only the scene at num1 and its page at num2 are exported.
-            int num8 = 1;
-            writer.Write(num8);
+            list.Clear();
+            // Scene count is fixed at 1. Only the scene at storyIndex and its page at pageIndex are
+            // exported.
+            int storyCount = 1;
+            writer.Write(storyCount);
             // Offsets used for back-patching lengths: [0] scene start, [1] page start, [2] event
             // start, [3] scene end, [4] page end, [5] event end.
             long[] numArray = new long[6];
-            for (int i = 0; i < num8; i++)
+            for (int i = 0; i < storyCount; i++)
             {
                 numArray[0] = writer.BaseStream.Position;
                 int num14 = 0;
-                string str2 = (string) this.storyInfos.List[num1]["name"];
+                string str2 = (string) this.storyInfos.List[storyIndex]["name"];
                 byte[] buffer3 = Encoding.UTF8.GetBytes(str2);
                 num14 += buffer3.Length;
-                List<Hashtable> list4 = (List<Hashtable>) this.storyInfos.List[num1]["pageList"];
-                int num15 = 1;
+                List<Hashtable> list4 = (List<Hashtable>) this.storyInfos.List[storyIndex]["pageList"];
+                int pageCount = 1;
                 num14 += 4;
                 // Skips 4 bytes for the scene length, which cannot be known until the scene's
                 // pages have been written.
                 writer.Seek(((int) numArray[0]) + 4, SeekOrigin.Begin);
                 writer.Write(buffer3.Length);
                 writer.Write(buffer3);
-                writer.Write(num15);
-                for (int num16 = 0; num16 < num15; num16++)
+                writer.Write(pageCount);
+                for (int num16 = 0; num16 < pageCount; num16++)
                 {
                     numArray[1] = writer.BaseStream.Position;
                     int num17 = 0;
-                    int num18 = this.listPage[(int) list4[num2]["id"]].List.Count;
+                    int eventCount = this.listPage[(int) list4[pageIndex]["id"]].List.Count;
                     num17 += 4;
-                    string str3 = this.listPage[(int) list4[num2]["id"]].Name;
+                    string str3 = this.listPage[(int) list4[pageIndex]["id"]].Name;
                     byte[] buffer4 = Encoding.UTF8.GetBytes(str3);
                     num14 += buffer4.Length;
                     // Same as for the scene: a 4-byte gap is kept for the page length and patched
@@ -143,10 +140,10 @@ namespace AVGTOOL
                     writer.Seek(((int) numArray[1]) + 4, SeekOrigin.Begin);
                     writer.Write(buffer4.Length);
                     writer.Write(buffer4);
-                    writer.Write(num18);
-                    for (int num19 = 0; num19 < this.listPage[(int) list4[num2]["id"]].List.Count; num19++)
+                    writer.Write(eventCount);
+                    for (int num19 = 0; num19 < this.listPage[(int) list4[pageIndex]["id"]].List.Count; num19++)
                     {
-                        num16 = num2;
+                        num16 = pageIndex;
                         numArray[2] = writer.BaseStream.Position;
                         int num20 = 0;
                         list.Clear();
@@ -159,8 +156,8 @@ namespace AVGTOOL
                         string sgText = this.listPage[(int) list4[num16]["id"]].List[num19].sgText;
                         list.Add(Encoding.UTF8.GetBytes(sgText));
                         num20 += list[2].Length;
-                        text3 = this.listPage[(int) list4[num16]["id"]].List[num19].NameColor.R.ToString() + "," + this.listPage[(int) list4[num16]["id"]].List[num19].NameColor.G.ToString() + "," + this.listPage[(int) list4[num16]["id"]].List[num19].NameColor.B.ToString();
-                        list.Add(Encoding.UTF8.GetBytes(text3));
+                        nameColor = this.listPage[(int) list4[num16]["id"]].List[num19].NameColor.R.ToString() + "," + this.listPage[(int) list4[num16]["id"]].List[num19].NameColor.G.ToString() + "," + this.listPage[(int) list4[num16]["id"]].List[num19].NameColor.B.ToString();
+                        list.Add(Encoding.UTF8.GetBytes(nameColor));
                         num20 += list[3].Length;
                         int num21 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].Mirror[0]);
                         string str5 = this.listPage[(int) list4[num16]["id"]].List[num19].sgFigurePic[0];
@@ -304,7 +301,7 @@ namespace AVGTOOL
                 // The checksum covers the body only. The header, including this value, is written
                 // afterwards, so it does not cover itself.
                 crc.CrcAdd(buffer, buffer.Length);
-                uint num52 = crc.CrcGet();
+                uint checksum = crc.CrcGet();
                 stream = new FileStream(MainForm.path + @"\GameData.d", FileMode.Open);
                 writer = new BinaryWriter(stream);
                 // The header overwrites the 30 reserved bytes in place. Its size must stay 30, or
@@ -320,7 +317,7 @@ namespace AVGTOOL
                 {
                     writer.Write(num58);
                 }
-                writer.Write(num52);
+                writer.Write(checksum);
                 writer.Flush();
                 reader.Close();
                 stream.Close();
@@ -695,9 +692,7 @@ namespace AVGTOOL
                 // Scales the 600-unit-high design canvas to the panel height. For example, a
                 // 450-pixel panel gives 0.75 on both axes, which keeps the aspect ratio.
                 this.zoom_proportion = ((double) this.panel1.Size.Height) / 600.0;
-                float zoom_proportion = (float) this.zoom_proportion;
-                float cy = (float) this.zoom_proportion;
-                g.ScaleTransform(zoom_proportion, cy);
+                g.ScaleTransform((float) this.zoom_proportion, (float) this.zoom_proportion);
             }
             // Paint order sets the layering: far background, middle background, left figure, right
             // figure, centre figure, foreground, then dialog box, name, and text. The centre
