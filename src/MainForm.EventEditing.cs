@@ -24,8 +24,7 @@ namespace AVGTOOL
 			 try
 			 {
 				 num = sys.MX + sys.TextPoint.X;
-				 int num3 = Position;
-				 switch (num3)
+				 switch (Position)
 				 {
 				 case 0:
 					 num2 = sys.TextPoint.Y + sys.MY;
@@ -562,9 +561,9 @@ namespace AVGTOOL
 		 /// <summary>
 		 /// type picks the field copied from ms into every selected event. 0–2 are background
 		 /// layers, 3–5 are figure slots with mirror and opacity, 6 is speed, 7 is wait, 8 is BGM,
-		 /// 9 is SE, and 10–12 copy fade, opacity or mirror for slot num only.
+		 /// 9 is SE, and 10–12 copy fade, opacity or mirror for the given slot only.
 		 /// </summary>
-		 private void editEventAll(int type, int num = 0)
+		 private void editEventAll(int type, int slot = 0)
 		 {
 			 selectProof();
 			 for (int i = 0; i < selectListNum.Count; i++)
@@ -610,13 +609,13 @@ namespace AVGTOOL
 					 listEvent[selectListNum[i]].sgSE = ms.sgSE;
 					 break;
 				 case 10:
-					 listEvent[selectListNum[i]].FigureFade[num] = ms.FigureFade[num];
+					 listEvent[selectListNum[i]].FigureFade[slot] = ms.FigureFade[slot];
 					 break;
 				 case 11:
-					 listEvent[selectListNum[i]].Opacity[num] = ms.Opacity[num];
+					 listEvent[selectListNum[i]].Opacity[slot] = ms.Opacity[slot];
 					 break;
 				 case 12:
-					 listEvent[selectListNum[i]].Mirror[num] = ms.Mirror[num];
+					 listEvent[selectListNum[i]].Mirror[slot] = ms.Mirror[slot];
 					 break;
 				 }
 				 string[] array = listEvent[selectListNum[i]].sgText.Split(new string[]
@@ -677,8 +676,7 @@ namespace AVGTOOL
 			 {
 				 return;
 			 }
-			 Message msg2 = (Message)DeepCopy(msg);
-			 listEvent.Add(msg2);
+			 listEvent.Add((Message)DeepCopy(msg));
 			 listPage[choosePage].List = (List<Message>)DeepCopy(listEvent);
 			 listPanlBool.Add(false);
 			 listPanl.Add(newEventPanel(listEvent[listEvent.Count - 1]));
@@ -728,14 +726,14 @@ namespace AVGTOOL
 			 titleNameChange(saved);
 		 }
 
-		 private void editEvent(int num, Message msg)
+		 private void editEvent(int index, Message msg)
 		 {
 			 try
 			 {
 				 selectProof();
 				 // Any failure here, such as an index out of range, is swallowed. The title is
 				 // still marked unsaved.
-				 listEvent[num] = (Message)DeepCopy(msg);
+				 listEvent[index] = (Message)DeepCopy(msg);
 				 listPage[choosePage].List = (List<Message>)DeepCopy(listEvent);
 				 string[] array = msg.sgText.Split(new string[]
 				{
@@ -764,7 +762,7 @@ namespace AVGTOOL
 					text,
 					eventText
 				};
-				 listPanl[num].setPanlMessage(message, ms.Mirror);
+				 listPanl[index].setPanlMessage(message, ms.Mirror);
 			 }
 			 catch
 			 {
