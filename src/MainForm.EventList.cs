@@ -628,11 +628,11 @@ namespace AVGTOOL
                 // After the sort, position 0 holds the highest deleted index, and selection
                 // returns there. With nothing selected this read throws, and the catch skips the
                 // refresh.
-                int getTQM = selectListNum[0];
+                int highestIndex = selectListNum[0];
                 selectListNum.Clear();
                 listPage[choosePage].List = (List<Message>)DeepCopy(listEvent);//更新list
                 updateDel();
-                selectListNum.Add(getTQM);
+                selectListNum.Add(highestIndex);
                 selectEventPanl(selectListNum[selectListNum.Count - 1]);
                 setLabelText(MaintreeView.SelectedNode, 1);
                 saved = false;
@@ -656,9 +656,9 @@ namespace AVGTOOL
                 {
                     if (selectListNum[j] < selectListNum[j + 1])
                     {
-                        int Num = selectListNum[j];
+                        int temp = selectListNum[j];
                         selectListNum[j] = selectListNum[j + 1];
-                        selectListNum[j+1] = Num;
+                        selectListNum[j+1] = temp;
                     }
                 }
             }
@@ -975,17 +975,17 @@ namespace AVGTOOL
         public static object DeepCopy(object obj)
         {
             object retval;
-            using (MemoryStream ms = new MemoryStream())
+            using (MemoryStream stream = new MemoryStream())
             {
                 //声明对象串行化的句柄
                 BinaryFormatter bf = new BinaryFormatter();
-                //把对象串行化到内存中ms
-                bf.Serialize(ms, obj);
+                //把对象串行化到内存中stream
+                bf.Serialize(stream, obj);
                 //回到内存的起始位置
-                ms.Seek(0, SeekOrigin.Begin);
+                stream.Seek(0, SeekOrigin.Begin);
                 //实例化申明对象的句柄
-                retval = bf.Deserialize(ms);
-                ms.Close();
+                retval = bf.Deserialize(stream);
+                stream.Close();
             }
             return retval;
         }//深度复制
@@ -994,16 +994,16 @@ namespace AVGTOOL
             // Needs the first node to have a child and grandchild, or indexing throws.
             MaintreeView.SelectedNode = MaintreeView.Nodes[0].Nodes[0].Nodes[0];
         }//选中默认树节点
-        private void setLabelText(TreeNode e,int t)
+        private void setLabelText(TreeNode node,int t)
         {
-            // A t of 0 or less shows that no passage is open. Otherwise e must be a passage node
+            // A t of 0 or less shows that no passage is open. Otherwise node must be a passage node
             // whose parent is its chapter.
             if (t <= 0)
             {
                 label1.Text = "[未选择可编辑剧情]";
                 return;
             }
-            label1.Text = "[章节："+e.Parent.Text+"][剧情："+e.Text+"][共有对话："+listEvent.Count+"段]" ;
+            label1.Text = "[章节："+node.Parent.Text+"][剧情："+node.Text+"][共有对话："+listEvent.Count+"段]" ;
         }
         /// <summary>
         /// Depth-first, parent before children. The first node whose text matches wins, and a null
