@@ -15,16 +15,15 @@ namespace AVGTOOL.Dialog
 		{
 			this.InitializeComponent();
 			this.textBox4.Text = MainForm.path;
-			this.deploy = new System.Collections.Hashtable();
-			string text = System.Windows.Forms.Application.StartupPath + "\\user.ini";
-			bool flag = System.IO.File.Exists(text);
-			if (flag)
+			this.userInfo = new System.Collections.Hashtable();
+			string iniPath = System.Windows.Forms.Application.StartupPath + "\\user.ini";
+			if (System.IO.File.Exists(iniPath))
 			{
-				this.deploy = newObjWin.load_ini(text);
-				this.textBox1.Text = (string)this.deploy["AUTHOR"];
-				this.textBox2.Text = (string)this.deploy["EMAIL"];
-				this.textBox3.Text = (string)this.deploy["QQ"];
-				this.textBox5.Text = (string)this.deploy["PHONE"];
+				this.userInfo = newObjWin.load_ini(iniPath);
+				this.textBox1.Text = (string)this.userInfo["AUTHOR"];
+				this.textBox2.Text = (string)this.userInfo["EMAIL"];
+				this.textBox3.Text = (string)this.userInfo["QQ"];
+				this.textBox5.Text = (string)this.userInfo["PHONE"];
 			}
 			this.comboBox1.SelectedIndex = 0;
 		}
@@ -264,8 +263,7 @@ namespace AVGTOOL.Dialog
 			global::System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new global::System.Windows.Forms.FolderBrowserDialog();
 			folderBrowserDialog.SelectedPath = this.textBox4.Text;
 			folderBrowserDialog.Description = "请选择输出地址：";
-			bool flag = folderBrowserDialog.ShowDialog() == global::System.Windows.Forms.DialogResult.OK;
-			if (flag)
+			if (folderBrowserDialog.ShowDialog() == global::System.Windows.Forms.DialogResult.OK)
 			{
 				this.textBox4.Text = folderBrowserDialog.SelectedPath;
 			}
@@ -273,8 +271,7 @@ namespace AVGTOOL.Dialog
 
 		private void radioButton4_CheckedChanged(object sender, global::System.EventArgs e)
 		{
-			bool @checked = this.radioButton4.Checked;
-			if (@checked)
+			if (this.radioButton4.Checked)
 			{
 				this.ShowIndex = 0;
 			}
@@ -282,8 +279,7 @@ namespace AVGTOOL.Dialog
 
 		private void radioButton3_CheckedChanged(object sender, global::System.EventArgs e)
 		{
-			bool @checked = this.radioButton3.Checked;
-			if (@checked)
+			if (this.radioButton3.Checked)
 			{
 				this.ShowIndex = 1;
 			}
@@ -291,8 +287,7 @@ namespace AVGTOOL.Dialog
 
 		private void radioButton2_CheckedChanged(object sender, global::System.EventArgs e)
 		{
-			bool @checked = this.radioButton2.Checked;
-			if (@checked)
+			if (this.radioButton2.Checked)
 			{
 				this.ShowIndex = 2;
 			}
@@ -300,14 +295,13 @@ namespace AVGTOOL.Dialog
 
 		private void radioButton1_CheckedChanged(object sender, global::System.EventArgs e)
 		{
-			bool @checked = this.radioButton1.Checked;
-			if (@checked)
+			if (this.radioButton1.Checked)
 			{
 				this.ShowIndex = 3;
 			}
 		}
 
-		private global::System.Collections.Hashtable deploy;
+		private global::System.Collections.Hashtable userInfo;
 
 		public int ShowIndex;
 
