@@ -17,7 +17,7 @@ namespace AVGTOOL.Dialog
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.ProgressBar progressBar1;
         private MainForm form;
-        private string textPath;
+        private string projectDir;
         private string titleText;
         private bool[] RTP;
         private int uiSelect;
@@ -79,16 +79,16 @@ namespace AVGTOOL.Dialog
         /// <summary>
         /// 构造函数
         /// </summary>
-        public load_simple(MainForm f, string text, string title ,bool[] r,int selectUi)
+        public load_simple(MainForm f, string dir, string title ,bool[] rtp,int selectUi)
         {
             //
             // Windows 窗体设计器支持的必需
             //
             InitializeComponent();
             this.form = f;
-            this.textPath = text;
+            this.projectDir = dir;
             this.titleText = title;
-            this.RTP = r;
+            this.RTP = rtp;
             this.uiSelect = selectUi;
         }
 
@@ -106,7 +106,7 @@ namespace AVGTOOL.Dialog
         /// </summary>
         private void newobj()
         {
-            string address = textPath;
+            string address = projectDir;
             // 创建目录
             System.IO.Directory.CreateDirectory( address );
             System.IO.Directory.CreateDirectory(address + @"\Data");	// 创建Data目录
@@ -127,8 +127,8 @@ namespace AVGTOOL.Dialog
             string appPath = Application.StartupPath;
             foreach ( string f in Directory.GetFiles( appPath + "\\Data\\" ) )
             {
-                string[] tt = f.Split( '\\', '/' );
-                string fileName = tt[ tt.Length - 1 ];
+                string[] parts = f.Split( '\\', '/' );
+                string fileName = parts[ parts.Length - 1 ];
                 newObjWin.CopyFile( f , address + "\\" + fileName , 1024 );
             }
             progressBar1.Value += 10;
@@ -136,22 +136,22 @@ namespace AVGTOOL.Dialog
             //UI
             foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\" + this.uiSelect + "\\Buttons" ) )
             {
-                string[] tt = f.Split( '\\', '/' );
-                string fileName = tt[ tt.Length - 1 ];
+                string[] parts = f.Split( '\\', '/' );
+                string fileName = parts[ parts.Length - 1 ];
                 newObjWin.CopyFile( f , address + "\\Graphics\\Buttons\\" + fileName , 1024 );
             }
             progressBar1.Value += 10;
             foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\" + this.uiSelect + "\\System" ) )
             {
-                string[] tt = f.Split( '\\', '/' );
-                string fileName = tt[ tt.Length - 1 ];
+                string[] parts = f.Split( '\\', '/' );
+                string fileName = parts[ parts.Length - 1 ];
                 newObjWin.CopyFile( f , address + "\\Graphics\\System\\" + fileName , 1024 );
             }
             progressBar1.Value += 10;
             foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\" + this.uiSelect + "\\UI" ) )
             {
-                string[] tt = f.Split( '\\', '/' );
-                string fileName = tt[ tt.Length - 1 ];
+                string[] parts = f.Split( '\\', '/' );
+                string fileName = parts[ parts.Length - 1 ];
                 newObjWin.CopyFile( f , address + "\\Graphics\\UI\\" + fileName , 1024 );
             }
             progressBar1.Value += 10;
@@ -161,8 +161,8 @@ namespace AVGTOOL.Dialog
             {
                 foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\Background" ) )
                 {
-                    string[] tt = f.Split( '\\', '/' );
-                    string fileName = tt[ tt.Length - 1 ];
+                    string[] parts = f.Split( '\\', '/' );
+                    string fileName = parts[ parts.Length - 1 ];
                     newObjWin.CopyFile( f , address + "\\Graphics\\Background\\" + fileName , 1024 );
                 }
             }
@@ -173,8 +173,8 @@ namespace AVGTOOL.Dialog
             {
                 foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\Figure" ) )
                 {
-                    string[] tt = f.Split( '\\', '/' );
-                    string fileName = tt[ tt.Length - 1 ];
+                    string[] parts = f.Split( '\\', '/' );
+                    string fileName = parts[ parts.Length - 1 ];
                     newObjWin.CopyFile( f , address + "\\Graphics\\Figure\\" + fileName , 1024 );
                 }
             }
@@ -185,8 +185,8 @@ namespace AVGTOOL.Dialog
             {
                 foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\SE" ) )
                 {
-                    string[] tt = f.Split( '\\', '/' );
-                    string fileName = tt[ tt.Length - 1 ];
+                    string[] parts = f.Split( '\\', '/' );
+                    string fileName = parts[ parts.Length - 1 ];
                     newObjWin.CopyFile( f , address + "\\Audio\\SE\\" + fileName , 1024 );
                 }
             }
@@ -197,8 +197,8 @@ namespace AVGTOOL.Dialog
             {
                 foreach ( string f in Directory.GetFiles( appPath + "\\MATERIAL\\BGM" ) )
                 {
-                    string[] tt = f.Split( '\\', '/' );
-                    string fileName = tt[ tt.Length - 1 ];
+                    string[] parts = f.Split( '\\', '/' );
+                    string fileName = parts[ parts.Length - 1 ];
                     newObjWin.CopyFile( f , address + "\\Audio\\BGM\\" + fileName , 1024 );
                 }
             }
