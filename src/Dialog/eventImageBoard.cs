@@ -174,8 +174,7 @@ namespace AVGTOOL.Dialog
 
 			dir = MainForm.path + (type == 1 ? "\\Graphics\\Figure" : "\\Graphics\\Background");
 			listBox1.Items.Add("(无)");
-			string[] names = FileClass.FileNames(dir);
-			foreach (string n in names)
+			foreach (string n in FileClass.FileNames(dir))
 			{
 				string ext = Path.GetExtension(n).ToLower();
 				if (ext == ".png" || ext == ".jpg" || ext == ".jpeg" || ext == ".bmp" || ext == ".gif")
