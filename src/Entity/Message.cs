@@ -233,8 +233,8 @@ namespace AVGTOOL.Entity
             SeValue = 70;
             SE = "";
             // Defaults match the private enums: Speed 2 is NORMAL and Weather -1 is NO.
-            Speed = 2;
-            Weather = -1;
+            Speed = (int)SpeedChoose.NORMAL;
+            Weather = (int)WeatherChoose.NO;
             Vibration = false;
             for (int k = 0; k < mirror.Length; k++)
             {
