@@ -13,7 +13,7 @@ namespace AVGTOOL.Root
         static ZPlay SeAudio = new ZPlay();
         static string BGMNAME = "";
         //播放背景音乐调整内部音量
-        public static void BGM_Play(string path, int v)
+        public static void BGM_Play(string path, int volume)
         {
 
 
@@ -21,7 +21,7 @@ namespace AVGTOOL.Root
             // restarting.
             if (BGMNAME == path)
             {
-                BgmAudio.SetPlayerVolume(v, v);
+                BgmAudio.SetPlayerVolume(volume, volume);
             }
             else
             {
@@ -33,8 +33,8 @@ namespace AVGTOOL.Root
                     return;
                 }
 
-                // Volume v is applied equally to left and right channels.
-                BgmAudio.SetPlayerVolume(v, v);
+                // The volume is applied equally to left and right channels.
+                BgmAudio.SetPlayerVolume(volume, volume);
 
                 BgmAudio.StartPlayback();
             }
@@ -50,7 +50,7 @@ namespace AVGTOOL.Root
         }
 
         //播放音效调整内部音量
-        public static void SE_Play(string path, int v)
+        public static void SE_Play(string path, int volume)
         {
            
            
@@ -63,7 +63,7 @@ namespace AVGTOOL.Root
                 MessageBox.Show("音乐文件格式化失败");
                 return;
             }
-            SeAudio.SetPlayerVolume(v, v);
+            SeAudio.SetPlayerVolume(volume, volume);
 
             SeAudio.StartPlayback();
 
