@@ -6,15 +6,14 @@ namespace AVGTOOL.Root
     {
 
         //获取指定文件夹大小
-        public static long DirSize(string filePath)
+        public static long DirSize(string dirPath)
         {
             long size = 0;
 
-            DirectoryInfo di = new DirectoryInfo(filePath);
-            FileInfo[] fileInfos = di.GetFiles();
-            foreach (System.IO.FileInfo temp in fileInfos)
+            DirectoryInfo di = new DirectoryInfo(dirPath);
+            foreach (System.IO.FileInfo file in di.GetFiles())
             {
-                size += temp.Length;
+                size += file.Length;
             }
             DirectoryInfo[] diInfos = di.GetDirectories();
 
