@@ -156,11 +156,11 @@ namespace AVGTOOL.net66rpg.Music
 			InitializeComponent();
 			this.form = form;
 			Text = title;
-			int a = title.IndexOf('(');
-			int b = title.LastIndexOf(')');
-			if (a >= 0 && b > a)
+			int openParen = title.IndexOf('(');
+			int closeParen = title.LastIndexOf(')');
+			if (openParen >= 0 && closeParen > openParen)
 			{
-				dir = title.Substring(a + 1, b - a - 1);
+				dir = title.Substring(openParen + 1, closeParen - openParen - 1);
 			}
 			isBGM = dir.ToUpper().EndsWith("BGM");
 
