@@ -201,8 +201,8 @@ namespace AVGTOOL
 			custom = dialog.CustomColors;
 			for (int i = 0; i < custom.Length && i < form.tempColor.Length; i++)
 			{
-				int v = custom[i];
-				form.tempColor[i] = Color.FromArgb(v & 0xFF, (v >> 8) & 0xFF, (v >> 16) & 0xFF);
+				int bgr = custom[i];
+				form.tempColor[i] = Color.FromArgb(bgr & 0xFF, (bgr >> 8) & 0xFF, (bgr >> 16) & 0xFF);
 			}
 			dialog.Dispose();
 		}
