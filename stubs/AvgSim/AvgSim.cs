@@ -125,10 +125,10 @@ namespace AvgSim
             uint crc = (uint)r.Int();
             byte[] body = new byte[data.Length - r.Pos];
             Array.Copy(data, r.Pos, body, 0, body.Length);
-            Crc32 c = new Crc32();
-            c.CrcAdd(body, body.Length);
-            if (c.CrcGet() != crc)
-                throw new BadDataException(string.Format("CRC mismatch (stored {0:X8}, computed {1:X8})", crc, c.CrcGet()));
+            Crc32 computed = new Crc32();
+            computed.CrcAdd(body, body.Length);
+            if (computed.CrcGet() != crc)
+                throw new BadDataException(string.Format("CRC mismatch (stored {0:X8}, computed {1:X8})", crc, computed.CrcGet()));
             o.WriteLine("version: " + head[0]);
             o.WriteLine("numbers: {0} {1} {2} {3}", head[1], head[2], head[3], head[4]);
 
