@@ -338,7 +338,7 @@ namespace AVGTOOL.Tests
         /// </summary>
         private static void ExpectFile(string file)
         {
-            Type form = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic);
+            Type dialogForm = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic);
             Action<Form> answer = f =>
             {
                 object dialog = f.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f);
@@ -347,7 +347,7 @@ namespace AVGTOOL.Tests
                 ((ComboBox)name.GetValue(dialog)).Text = file;
                 ((Button)open.GetValue(dialog)).PerformClick();
             };
-            typeof(ToolsTest).GetMethod("Expect", BindingFlags.Static | BindingFlags.NonPublic).MakeGenericMethod(form).Invoke(null, new object[] { answer });
+            typeof(ToolsTest).GetMethod("Expect", BindingFlags.Static | BindingFlags.NonPublic).MakeGenericMethod(dialogForm).Invoke(null, new object[] { answer });
         }
 
         private static void Expect<T>(Action<Form> handler) where T : Form
