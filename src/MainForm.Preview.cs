@@ -59,8 +59,8 @@ namespace AVGTOOL
             list.Add(BitConverter.GetBytes(this.sys.NY));
             int nameCenter = Convert.ToInt32(this.sys.Namecenter);
             list.Add(BitConverter.GetBytes(nameCenter));
-            string materialDir = MainForm.deploy[2];
-            list.Add(Encoding.UTF8.GetBytes(materialDir));
+            string gameTitle = MainForm.deploy[2];
+            list.Add(Encoding.UTF8.GetBytes(gameTitle));
             int adBottom = Convert.ToInt32(MainForm.adUnder);
             list.Add(BitConverter.GetBytes(adBottom));
             // Each projectMsg entry contributes an empty string, which is written as a length of 0
@@ -77,7 +77,7 @@ namespace AVGTOOL
                 // adUnder). They are written raw, without a length prefix, while every string gets
                 // a 4-byte length first. If a field is added or moved in the list above, this
                 // index set, and the identical one in the write loop, must change with it.
-                if ((((((k != 8) && (k != 9)) && ((k != 10) && (k != 11))) && (((k != 12) && (k != 14)) && ((k != 15) && (k != 0x10)))) && (((k != 0x13) && (k != 20)) && ((k != 0x15) && (k != 0x18)))) && (((((k != 0x19) && (k != 0x1a)) && ((k != 0x1b) && (k != 0x1c))) && (k != 0x1e)) && (k != 30)))
+                if ((((((k != 8) && (k != 9)) && ((k != 10) && (k != 11))) && (((k != 12) && (k != 14)) && ((k != 15) && (k != 16)))) && (((k != 19) && (k != 20)) && ((k != 21) && (k != 24)))) && (((((k != 25) && (k != 26)) && ((k != 27) && (k != 28))) && (k != 30)) && (k != 30)))
                 {
                     // A string costs 4 bytes of length plus its UTF-8 bytes. For example, "bg.png"
                     // adds 4 + 6 = 10 bytes. An empty string adds only the 4-byte zero length.
@@ -92,7 +92,7 @@ namespace AVGTOOL
             writer.Write(blockSize);
             for (int m = 0; m < list.Count; m++)
             {
-                if ((((((m != 8) && (m != 9)) && ((m != 10) && (m != 11))) && (((m != 12) && (m != 14)) && ((m != 15) && (m != 0x10)))) && (((m != 0x13) && (m != 20)) && ((m != 0x15) && (m != 0x18)))) && (((((m != 0x19) && (m != 0x1a)) && ((m != 0x1b) && (m != 0x1c))) && (m != 0x1e)) && (m != 30)))
+                if ((((((m != 8) && (m != 9)) && ((m != 10) && (m != 11))) && (((m != 12) && (m != 14)) && ((m != 15) && (m != 16)))) && (((m != 19) && (m != 20)) && ((m != 21) && (m != 24)))) && (((((m != 25) && (m != 26)) && ((m != 27) && (m != 28))) && (m != 30)) && (m != 30)))
                 {
                     writer.Write(list[m].Length);
                     writer.Write(list[m]);
@@ -109,176 +109,176 @@ namespace AVGTOOL
             writer.Write(storyCount);
             // Offsets used for back-patching lengths: [0] scene start, [1] page start, [2] event
             // start, [3] scene end, [4] page end, [5] event end.
-            long[] numArray = new long[6];
+            long[] positions = new long[6];
             for (int i = 0; i < storyCount; i++)
             {
-                numArray[0] = writer.BaseStream.Position;
-                int num14 = 0;
-                string str2 = (string) this.storyInfos.List[storyIndex]["name"];
-                byte[] buffer3 = Encoding.UTF8.GetBytes(str2);
-                num14 += buffer3.Length;
-                List<Hashtable> list4 = (List<Hashtable>) this.storyInfos.List[storyIndex]["pageList"];
+                positions[0] = writer.BaseStream.Position;
+                int storyLength = 0;
+                string storyName = (string) this.storyInfos.List[storyIndex]["name"];
+                byte[] storyNameBytes = Encoding.UTF8.GetBytes(storyName);
+                storyLength += storyNameBytes.Length;
+                List<Hashtable> pageList = (List<Hashtable>) this.storyInfos.List[storyIndex]["pageList"];
                 int pageCount = 1;
-                num14 += 4;
+                storyLength += 4;
                 // Skips 4 bytes for the scene length, which cannot be known until the scene's
                 // pages have been written.
-                writer.Seek(((int) numArray[0]) + 4, SeekOrigin.Begin);
-                writer.Write(buffer3.Length);
-                writer.Write(buffer3);
+                writer.Seek(((int) positions[0]) + 4, SeekOrigin.Begin);
+                writer.Write(storyNameBytes.Length);
+                writer.Write(storyNameBytes);
                 writer.Write(pageCount);
-                for (int num16 = 0; num16 < pageCount; num16++)
+                for (int j = 0; j < pageCount; j++)
                 {
-                    numArray[1] = writer.BaseStream.Position;
-                    int num17 = 0;
-                    int eventCount = this.listPage[(int) list4[pageIndex]["id"]].List.Count;
-                    num17 += 4;
-                    string str3 = this.listPage[(int) list4[pageIndex]["id"]].Name;
-                    byte[] buffer4 = Encoding.UTF8.GetBytes(str3);
-                    num14 += buffer4.Length;
+                    positions[1] = writer.BaseStream.Position;
+                    int pageLength = 0;
+                    int eventCount = this.listPage[(int) pageList[pageIndex]["id"]].List.Count;
+                    pageLength += 4;
+                    string pageName = this.listPage[(int) pageList[pageIndex]["id"]].Name;
+                    byte[] pageNameBytes = Encoding.UTF8.GetBytes(pageName);
+                    storyLength += pageNameBytes.Length;
                     // Same as for the scene: a 4-byte gap is kept for the page length and patched
                     // after its events are written.
-                    writer.Seek(((int) numArray[1]) + 4, SeekOrigin.Begin);
-                    writer.Write(buffer4.Length);
-                    writer.Write(buffer4);
+                    writer.Seek(((int) positions[1]) + 4, SeekOrigin.Begin);
+                    writer.Write(pageNameBytes.Length);
+                    writer.Write(pageNameBytes);
                     writer.Write(eventCount);
-                    for (int num19 = 0; num19 < this.listPage[(int) list4[pageIndex]["id"]].List.Count; num19++)
+                    for (int k = 0; k < this.listPage[(int) pageList[pageIndex]["id"]].List.Count; k++)
                     {
-                        num16 = pageIndex;
-                        numArray[2] = writer.BaseStream.Position;
-                        int num20 = 0;
+                        j = pageIndex;
+                        positions[2] = writer.BaseStream.Position;
+                        int eventLength = 0;
                         list.Clear();
-                        int sgPriority = this.listPage[(int) list4[num16]["id"]].List[num19].sgPriority;
+                        int sgPriority = this.listPage[(int) pageList[j]["id"]].List[k].sgPriority;
                         list.Add(BitConverter.GetBytes(sgPriority));
-                        num20 += 4;
-                        string name = this.listPage[(int) list4[num16]["id"]].List[num19].Name;
+                        eventLength += 4;
+                        string name = this.listPage[(int) pageList[j]["id"]].List[k].Name;
                         list.Add(Encoding.UTF8.GetBytes(name));
-                        num20 += list[1].Length;
-                        string sgText = this.listPage[(int) list4[num16]["id"]].List[num19].sgText;
+                        eventLength += list[1].Length;
+                        string sgText = this.listPage[(int) pageList[j]["id"]].List[k].sgText;
                         list.Add(Encoding.UTF8.GetBytes(sgText));
-                        num20 += list[2].Length;
-                        nameColor = this.listPage[(int) list4[num16]["id"]].List[num19].NameColor.R.ToString() + "," + this.listPage[(int) list4[num16]["id"]].List[num19].NameColor.G.ToString() + "," + this.listPage[(int) list4[num16]["id"]].List[num19].NameColor.B.ToString();
+                        eventLength += list[2].Length;
+                        nameColor = this.listPage[(int) pageList[j]["id"]].List[k].NameColor.R.ToString() + "," + this.listPage[(int) pageList[j]["id"]].List[k].NameColor.G.ToString() + "," + this.listPage[(int) pageList[j]["id"]].List[k].NameColor.B.ToString();
                         list.Add(Encoding.UTF8.GetBytes(nameColor));
-                        num20 += list[3].Length;
-                        int num21 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].Mirror[0]);
-                        string str5 = this.listPage[(int) list4[num16]["id"]].List[num19].sgFigurePic[0];
-                        list.Add(BitConverter.GetBytes(num21));
-                        list.Add(Encoding.UTF8.GetBytes(str5));
-                        num20 += 4;
-                        num20 += list[5].Length;
-                        int num22 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].Mirror[1]);
-                        string str6 = this.listPage[(int) list4[num16]["id"]].List[num19].sgFigurePic[1];
-                        list.Add(BitConverter.GetBytes(num22));
-                        list.Add(Encoding.UTF8.GetBytes(str6));
-                        num20 += 4;
-                        num20 += list[7].Length;
-                        int num23 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].Mirror[2]);
-                        string str7 = this.listPage[(int) list4[num16]["id"]].List[num19].sgFigurePic[2];
-                        list.Add(BitConverter.GetBytes(num23));
-                        list.Add(Encoding.UTF8.GetBytes(str7));
-                        num20 += 4;
-                        num20 += list[9].Length;
-                        string str8 = this.listPage[(int) list4[num16]["id"]].List[num19].sgBackgroundPic[0];
-                        list.Add(Encoding.UTF8.GetBytes(str8));
-                        num20 += list[10].Length;
-                        string str9 = this.listPage[(int) list4[num16]["id"]].List[num19].sgBackgroundPic[1];
-                        list.Add(Encoding.UTF8.GetBytes(str9));
-                        num20 += list[11].Length;
-                        string str10 = this.listPage[(int) list4[num16]["id"]].List[num19].sgBackgroundPic[2];
-                        list.Add(Encoding.UTF8.GetBytes(str10));
-                        num20 += list[12].Length;
-                        int bgmValue = this.listPage[(int) list4[num16]["id"]].List[num19].BgmValue;
+                        eventLength += list[3].Length;
+                        int mirror0 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].Mirror[0]);
+                        string figure0 = this.listPage[(int) pageList[j]["id"]].List[k].sgFigurePic[0];
+                        list.Add(BitConverter.GetBytes(mirror0));
+                        list.Add(Encoding.UTF8.GetBytes(figure0));
+                        eventLength += 4;
+                        eventLength += list[5].Length;
+                        int mirror1 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].Mirror[1]);
+                        string figure1 = this.listPage[(int) pageList[j]["id"]].List[k].sgFigurePic[1];
+                        list.Add(BitConverter.GetBytes(mirror1));
+                        list.Add(Encoding.UTF8.GetBytes(figure1));
+                        eventLength += 4;
+                        eventLength += list[7].Length;
+                        int mirror2 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].Mirror[2]);
+                        string figure2 = this.listPage[(int) pageList[j]["id"]].List[k].sgFigurePic[2];
+                        list.Add(BitConverter.GetBytes(mirror2));
+                        list.Add(Encoding.UTF8.GetBytes(figure2));
+                        eventLength += 4;
+                        eventLength += list[9].Length;
+                        string scene0 = this.listPage[(int) pageList[j]["id"]].List[k].sgBackgroundPic[0];
+                        list.Add(Encoding.UTF8.GetBytes(scene0));
+                        eventLength += list[10].Length;
+                        string scene1 = this.listPage[(int) pageList[j]["id"]].List[k].sgBackgroundPic[1];
+                        list.Add(Encoding.UTF8.GetBytes(scene1));
+                        eventLength += list[11].Length;
+                        string scene2 = this.listPage[(int) pageList[j]["id"]].List[k].sgBackgroundPic[2];
+                        list.Add(Encoding.UTF8.GetBytes(scene2));
+                        eventLength += list[12].Length;
+                        int bgmValue = this.listPage[(int) pageList[j]["id"]].List[k].BgmValue;
                         list.Add(BitConverter.GetBytes(bgmValue));
-                        num20 += 4;
-                        string sgBGM = this.listPage[(int) list4[num16]["id"]].List[num19].sgBGM;
+                        eventLength += 4;
+                        string sgBGM = this.listPage[(int) pageList[j]["id"]].List[k].sgBGM;
                         list.Add(Encoding.UTF8.GetBytes(sgBGM));
-                        num20 += list[14].Length;
-                        int seValue = this.listPage[(int) list4[num16]["id"]].List[num19].SeValue;
+                        eventLength += list[14].Length;
+                        int seValue = this.listPage[(int) pageList[j]["id"]].List[k].SeValue;
                         list.Add(BitConverter.GetBytes(seValue));
-                        num20 += 4;
-                        string sgSE = this.listPage[(int) list4[num16]["id"]].List[num19].sgSE;
+                        eventLength += 4;
+                        string sgSE = this.listPage[(int) pageList[j]["id"]].List[k].sgSE;
                         list.Add(Encoding.UTF8.GetBytes(sgSE));
-                        num20 += list[0x10].Length;
-                        int num26 = this.listPage[(int) list4[num16]["id"]].List[num19].sgSpeed;
-                        list.Add(BitConverter.GetBytes(num26));
-                        num20 += 4;
-                        int num27 = this.listPage[(int) list4[num16]["id"]].List[num19].sgWeather;
-                        list.Add(BitConverter.GetBytes(num27));
-                        num20 += 4;
-                        int num28 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].sgVibration);
-                        list.Add(BitConverter.GetBytes(num28));
-                        num20 += 4;
-                        int num29 = this.listPage[(int) list4[num16]["id"]].List[num19].TextStyle;
-                        list.Add(BitConverter.GetBytes(num29));
-                        num20 += 4;
-                        int num30 = this.listPage[(int) list4[num16]["id"]].List[num19].TextPosition;
-                        list.Add(BitConverter.GetBytes(num30));
-                        num20 += 4;
-                        int num31 = this.listPage[(int) list4[num16]["id"]].List[num19].Wait;
-                        list.Add(BitConverter.GetBytes(num31));
-                        int num32 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].Opacity[0]);
-                        list.Add(BitConverter.GetBytes(num32));
-                        int num33 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].Opacity[1]);
-                        list.Add(BitConverter.GetBytes(num33));
-                        int num34 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].Opacity[2]);
-                        list.Add(BitConverter.GetBytes(num34));
-                        int num35 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].BackFade[0]);
-                        list.Add(BitConverter.GetBytes(num35));
-                        int num36 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].BackFade[1]);
-                        list.Add(BitConverter.GetBytes(num36));
-                        int num37 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].BackFade[2]);
-                        list.Add(BitConverter.GetBytes(num37));
-                        int num38 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].FigureFade[0]);
-                        list.Add(BitConverter.GetBytes(num38));
-                        int num39 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].FigureFade[1]);
-                        list.Add(BitConverter.GetBytes(num39));
-                        int num40 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].FigureFade[2]);
-                        list.Add(BitConverter.GetBytes(num40));
-                        int num41 = Convert.ToInt32(this.listPage[(int) list4[num16]["id"]].List[num19].Cgswitch);
-                        list.Add(BitConverter.GetBytes(num41));
+                        eventLength += list[16].Length;
+                        int speed = this.listPage[(int) pageList[j]["id"]].List[k].sgSpeed;
+                        list.Add(BitConverter.GetBytes(speed));
+                        eventLength += 4;
+                        int weather = this.listPage[(int) pageList[j]["id"]].List[k].sgWeather;
+                        list.Add(BitConverter.GetBytes(weather));
+                        eventLength += 4;
+                        int vibration = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].sgVibration);
+                        list.Add(BitConverter.GetBytes(vibration));
+                        eventLength += 4;
+                        int textStyle = this.listPage[(int) pageList[j]["id"]].List[k].TextStyle;
+                        list.Add(BitConverter.GetBytes(textStyle));
+                        eventLength += 4;
+                        int textPosition = this.listPage[(int) pageList[j]["id"]].List[k].TextPosition;
+                        list.Add(BitConverter.GetBytes(textPosition));
+                        eventLength += 4;
+                        int wait = this.listPage[(int) pageList[j]["id"]].List[k].Wait;
+                        list.Add(BitConverter.GetBytes(wait));
+                        int opacity0 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].Opacity[0]);
+                        list.Add(BitConverter.GetBytes(opacity0));
+                        int opacity1 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].Opacity[1]);
+                        list.Add(BitConverter.GetBytes(opacity1));
+                        int opacity2 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].Opacity[2]);
+                        list.Add(BitConverter.GetBytes(opacity2));
+                        int backFade0 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].BackFade[0]);
+                        list.Add(BitConverter.GetBytes(backFade0));
+                        int backFade1 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].BackFade[1]);
+                        list.Add(BitConverter.GetBytes(backFade1));
+                        int backFade2 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].BackFade[2]);
+                        list.Add(BitConverter.GetBytes(backFade2));
+                        int figureFade0 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].FigureFade[0]);
+                        list.Add(BitConverter.GetBytes(figureFade0));
+                        int figureFade1 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].FigureFade[1]);
+                        list.Add(BitConverter.GetBytes(figureFade1));
+                        int figureFade2 = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].FigureFade[2]);
+                        list.Add(BitConverter.GetBytes(figureFade2));
+                        int cgSwitch = Convert.ToInt32(this.listPage[(int) pageList[j]["id"]].List[k].Cgswitch);
+                        list.Add(BitConverter.GetBytes(cgSwitch));
                         // Skips the 4-byte event length, which is patched from stream positions
                         // once the record is written.
-                        writer.Seek(((int) numArray[2]) + 4, SeekOrigin.Begin);
-                        for (int num42 = 0; num42 < list.Count; num42++)
+                        writer.Seek(((int) positions[2]) + 4, SeekOrigin.Begin);
+                        for (int l = 0; l < list.Count; l++)
                         {
                             // Length-prefixed strings in an event record sit at indices 1, 2, 3,
                             // 5, 7, 9, 10, 11, 12, 14 and 16. Every other entry comes from
                             // BitConverter.GetBytes(int) and is written as a raw 4-byte value. The
                             // order of the Add calls above defines the record layout.
-                            if ((((num42 != 1) && (num42 != 2)) && ((num42 != 3) && (num42 != 5))) && (((num42 != 7) && (num42 != 9)) && ((num42 != 10) && (num42 != 11))) && ((num42 != 12) && (num42 != 14) && (num42 != 0x10)))
+                            if ((((l != 1) && (l != 2)) && ((l != 3) && (l != 5))) && (((l != 7) && (l != 9)) && ((l != 10) && (l != 11))) && ((l != 12) && (l != 14) && (l != 16)))
                             {
-                                writer.Write(list[num42]);
+                                writer.Write(list[l]);
                             }
                             else
                             {
-                                writer.Write(list[num42].Length);
-                                writer.Write(list[num42]);
+                                writer.Write(list[l].Length);
+                                writer.Write(list[l]);
                             }
                         }
-                        numArray[5] = writer.BaseStream.Position;
+                        positions[5] = writer.BaseStream.Position;
                         // The length written is measured from stream positions, so it excludes the
                         // 4-byte length field itself. For example, a record spanning 100 to 180
                         // stores 180 - 100 - 4 = 76.
-                        num20 = ((int) numArray[5]) - ((int) numArray[2]) - 4;
+                        eventLength = ((int) positions[5]) - ((int) positions[2]) - 4;
                         // Patch the length into its reserved slot, then return to the end so the
                         // next record follows on.
-                        writer.Seek((int) numArray[2], SeekOrigin.Begin);
-                        writer.Write(num20);
-                        writer.Seek((int) numArray[5], SeekOrigin.Begin);
+                        writer.Seek((int) positions[2], SeekOrigin.Begin);
+                        writer.Write(eventLength);
+                        writer.Seek((int) positions[5], SeekOrigin.Begin);
                     }
-                    numArray[4] = writer.BaseStream.Position;
+                    positions[4] = writer.BaseStream.Position;
                     // Page length, patched the same way as the event length: end minus start minus
                     // the 4-byte field.
-                    num17 = ((int) numArray[4]) - ((int) numArray[1]) - 4;
-                    writer.Seek((int) numArray[1], SeekOrigin.Begin);
-                    writer.Write(num17);
-                    writer.Seek((int) numArray[4], SeekOrigin.Begin);
+                    pageLength = ((int) positions[4]) - ((int) positions[1]) - 4;
+                    writer.Seek((int) positions[1], SeekOrigin.Begin);
+                    writer.Write(pageLength);
+                    writer.Seek((int) positions[4], SeekOrigin.Begin);
                 }
-                numArray[3] = writer.BaseStream.Position;
+                positions[3] = writer.BaseStream.Position;
                 // Scene length, patched the same way.
-                num14 = ((int) numArray[3]) - ((int) numArray[0]) - 4;
-                writer.Seek((int) numArray[0], SeekOrigin.Begin);
-                writer.Write(num14);
-                writer.Seek((int) numArray[3], SeekOrigin.Begin);
+                storyLength = ((int) positions[3]) - ((int) positions[0]) - 4;
+                writer.Seek((int) positions[0], SeekOrigin.Begin);
+                writer.Write(storyLength);
+                writer.Seek((int) positions[3], SeekOrigin.Begin);
             }
             // Only the checksum and packaging steps are inside this try. Exceptions here are
             // shown to the user, while failures in the body-writing code above propagate to the
@@ -308,14 +308,14 @@ namespace AVGTOOL
                 // it will clobber the body or leave a gap.
                 writer.Seek(0, SeekOrigin.Begin);
                 writer.Write(Encoding.UTF8.GetBytes("AVGDAT"));
-                int num53 = 10;
-                int num54 = 0;
-                int num55 = 800;
-                int num56 = 600;
-                int num57 = 1;
-                foreach (int num58 in new int[] { num53, num54, num55, num56, num57 })
+                int version = 10;
+                int structWByte = 0;
+                int x = 800;
+                int y = 600;
+                int gametype = 1;
+                foreach (int value in new int[] { version, structWByte, x, y, gametype })
                 {
-                    writer.Write(num58);
+                    writer.Write(value);
                 }
                 writer.Write(checksum);
                 writer.Flush();
@@ -748,9 +748,9 @@ namespace AVGTOOL
 
         private void drawHelpMessage(Graphics g)
         {
-            // 0x1c7 is 455, so the 140-high box ends at 595, leaving a 5-pixel margin at the
+            // At y = 455 the 140-high box ends at 595, leaving a 5-pixel margin at the
             // bottom. x = 5 with width 790 leaves 5 pixels on each side.
-            Point location = new Point(5, 0x1c7);
+            Point location = new Point(5, 455);
             try
             {
                 if (this.ms.TextPosition == 0)
@@ -764,7 +764,7 @@ namespace AVGTOOL
                 }
                 else if (this.ms.TextPosition == 2)
                 {
-                    location.Y = 0x1c7;
+                    location.Y = 455;
                 }
             }
             catch
@@ -772,29 +772,29 @@ namespace AVGTOOL
             }
             Rectangle rect = new Rectangle(location, new System.Drawing.Size(790, 140));
             Pen pen = new Pen(Color.FromArgb(160, 0, 0, 0));
-            Brush brush = new SolidBrush(Color.FromArgb(160, 0xff, 0xff, 0xff));
+            Brush brush = new SolidBrush(Color.FromArgb(160, 255, 255, 255));
             g.FillRectangle(brush, rect);
             g.DrawRectangle(pen, rect);
             pen.Dispose();
             brush.Dispose();
             Font font = new Font(this.sys.FontName, 25f);
-            brush = new SolidBrush(Color.FromArgb(0xff, 60, 60, 60));
+            brush = new SolidBrush(Color.FromArgb(255, 60, 60, 60));
             try
             {
                 // A null SelectedNode throws here. The catch then draws the same hint as a node
                 // that is not at level 2.
                 if (this.MaintreeView.SelectedNode.Level == 2)
                 {
-                    g.DrawString("点击此处设置对话内容", font, brush, 220f, (float) (location.Y + 0x37));
+                    g.DrawString("点击此处设置对话内容", font, brush, 220f, location.Y + 55);
                 }
                 else
                 {
-                    g.DrawString("只有先选择剧情段才能设置对话呦", font, brush, 160f, (float) (location.Y + 0x37));
+                    g.DrawString("只有先选择剧情段才能设置对话呦", font, brush, 160f, location.Y + 55);
                 }
             }
             catch
             {
-                g.DrawString("只有先选择剧情段才能设置对话呦", font, brush, 160f, (float) (location.Y + 0x37));
+                g.DrawString("只有先选择剧情段才能设置对话呦", font, brush, 160f, location.Y + 55);
             }
             font.Dispose();
             brush.Dispose();
@@ -802,7 +802,7 @@ namespace AVGTOOL
 
         private void drawMessageWin(Graphics g, int Position, int style)
         {
-            int num = 0;
+            int y = 0;
             try
             {
                 // 0 anchors the window MY below the top, 1 centres it, and 2 anchors it MY above
@@ -811,15 +811,15 @@ namespace AVGTOOL
                 switch (Position)
                 {
                     case 0:
-                        num = this.sys.MY;
+                        y = this.sys.MY;
                         break;
 
                     case 1:
-                        num = (600 - this.messageImage.Height) / 2;
+                        y = (600 - this.messageImage.Height) / 2;
                         break;
 
                     case 2:
-                        num = (600 - this.messageImage.Height) - this.sys.MY;
+                        y = (600 - this.messageImage.Height) - this.sys.MY;
                         break;
                 }
             }
@@ -832,7 +832,7 @@ namespace AVGTOOL
                 // text, but no frame.
                 if (style == 0)
                 {
-                    g.DrawImage(this.messageImage, this.sys.MX, num, this.messageImage.Width, this.messageImage.Height);
+                    g.DrawImage(this.messageImage, this.sys.MX, y, this.messageImage.Width, this.messageImage.Height);
                 }
             }
             catch
@@ -841,14 +841,14 @@ namespace AVGTOOL
         }
 
         /// <summary>
-        /// num selects the cached image and type selects the slot position. Callers pass the same
+        /// y selects the cached image and type selects the slot position. Callers pass the same
         /// value for both.
         /// </summary>
         private void drawFigure(Graphics g, int num, int type, bool mirror)
         {
             if (this.FigureImage[num] != null)
             {
-                int num2 = 0;
+                int x = 0;
                 try
                 {
                     // With no centre figure, the side figures are centred on x = 200 and x = 600,
@@ -860,15 +860,15 @@ namespace AVGTOOL
                         switch (type)
                         {
                             case 0:
-                                num2 = 200 - (this.FigureImage[num].Width / 2);
+                                x = 200 - (this.FigureImage[num].Width / 2);
                                 break;
 
                             case 1:
-                                num2 = (800 - this.FigureImage[num].Width) / 2;
+                                x = (800 - this.FigureImage[num].Width) / 2;
                                 break;
 
                             case 2:
-                                num2 = 600 - (this.FigureImage[num].Width / 2);
+                                x = 600 - (this.FigureImage[num].Width / 2);
                                 break;
                         }
                     }
@@ -877,21 +877,21 @@ namespace AVGTOOL
                         switch (type)
                         {
                             case 0:
-                                num2 = 160 - (this.FigureImage[num].Width / 2);
+                                x = 160 - (this.FigureImage[num].Width / 2);
                                 break;
 
                             case 1:
-                                num2 = (800 - this.FigureImage[num].Width) / 2;
+                                x = (800 - this.FigureImage[num].Width) / 2;
                                 break;
 
                             case 2:
-                                num2 = 640 - (this.FigureImage[num].Width / 2);
+                                x = 640 - (this.FigureImage[num].Width / 2);
                                 break;
                         }
                     }
                     // Figures are bottom-aligned: the top is 600 minus the image height, and the
                     // image is drawn at its own size.
-                    g.DrawImage(this.FigureImage[num], num2, 600 - this.FigureImage[num].Height, this.FigureImage[num].Width, this.FigureImage[num].Height);
+                    g.DrawImage(this.FigureImage[num], x, 600 - this.FigureImage[num].Height, this.FigureImage[num].Width, this.FigureImage[num].Height);
                 }
                 catch
                 {
@@ -920,7 +920,7 @@ namespace AVGTOOL
             SolidBrush brush = new SolidBrush(this.ms.NameColor);
             Font font = new Font(this.sys.NameFont, this.sys.NameSize, FontStyle.Regular, GraphicsUnit.Pixel);
             // Fallback position used only if the try block fails before these are reassigned.
-            int num = 0x1a9;
+            int y = 425;
             int x = 10;
             try
             {
@@ -931,22 +931,22 @@ namespace AVGTOOL
                         // At position 0 the name box sits at the lower edge of the top-anchored
                         // window, raised by NY. At positions 1 and 2 it sits one name-image height
                         // above the window top, lowered by NY.
-                        num = (this.messageImage.Height + this.sys.MY) - this.sys.NY;
+                        y = (this.messageImage.Height + this.sys.MY) - this.sys.NY;
                         break;
 
                     case 1:
-                        num = (((600 - this.messageImage.Height) / 2) - this.nameImage.Height) + this.sys.NY;
+                        y = (((600 - this.messageImage.Height) / 2) - this.nameImage.Height) + this.sys.NY;
                         break;
 
                     case 2:
-                        num = (((600 - this.messageImage.Height) - this.sys.MY) - this.nameImage.Height) + this.sys.NY;
+                        y = (((600 - this.messageImage.Height) - this.sys.MY) - this.nameImage.Height) + this.sys.NY;
                         break;
                 }
                 if (style == 0)
                 {
                     try
                     {
-                        g.DrawImage(this.nameImage, x, num, this.nameImage.Width, this.nameImage.Height);
+                        g.DrawImage(this.nameImage, x, y, this.nameImage.Width, this.nameImage.Height);
                     }
                     catch
                     {
@@ -956,19 +956,19 @@ namespace AVGTOOL
                 {
                     // The 3-pixel nudge applies only inside this try. The catch path draws at the
                     // raw NamePoint offset.
-                    g.DrawString(text, font, brush, (float) ((x + this.sys.NamePoint.X) + 3), (float) ((num + this.sys.NamePoint.Y) + 3));
+                    g.DrawString(text, font, brush, (float) ((x + this.sys.NamePoint.X) + 3), (float) ((y + this.sys.NamePoint.Y) + 3));
                 }
                 else
                 {
                     SizeF ef = g.MeasureString(text, font);
                     // Centring uses the name-image width, so a name wider than the image starts
                     // left of x.
-                    g.DrawString(text, font, brush, (float) (x + ((this.nameImage.Width - ef.Width) / 2f)), (float) ((num + this.sys.NamePoint.Y) + 3));
+                    g.DrawString(text, font, brush, (float) (x + ((this.nameImage.Width - ef.Width) / 2f)), (float) ((y + this.sys.NamePoint.Y) + 3));
                 }
             }
             catch
             {
-                g.DrawString(text, font, brush, (float) (x + this.sys.NamePoint.X), (float) (num + this.sys.NamePoint.Y));
+                g.DrawString(text, font, brush, (float) (x + this.sys.NamePoint.X), (float) (y + this.sys.NamePoint.Y));
             }
             font.Dispose();
             brush.Dispose();
