@@ -17,25 +17,25 @@ namespace AVGTOOL
 	 {
 		 private void drawText(Graphics g, string text, int Position)
 		 {
-			 // These fallback origins stay in effect if sys or messageImage throws below. num is
-			 // set before num2, so a failure in the switch keeps the computed x.
-			 int num = 10;
-			 int num2 = 465;
+			 // These fallback origins stay in effect if sys or messageImage throws below. x is
+			 // set before y, so a failure in the switch keeps the computed x.
+			 int x = 10;
+			 int y = 465;
 			 try
 			 {
-				 num = sys.MX + sys.TextPoint.X;
+				 x = sys.MX + sys.TextPoint.X;
 				 switch (Position)
 				 {
 				 case 0:
-					 num2 = sys.TextPoint.Y + sys.MY;
+					 y = sys.TextPoint.Y + sys.MY;
 					 break;
 				 case 1:
 					 // Centres the message image vertically. With a 150-high image this gives 225
 					 // + TextPoint.Y.
-					 num2 = (600 - messageImage.Height) / 2 + sys.TextPoint.Y;
+					 y = (600 - messageImage.Height) / 2 + sys.TextPoint.Y;
 					 break;
 				 case 2:
-					 num2 = 600 - messageImage.Height + sys.TextPoint.Y - sys.MY;
+					 y = 600 - messageImage.Height + sys.TextPoint.Y - sys.MY;
 					 break;
 				 }
 			 }
@@ -46,8 +46,8 @@ namespace AVGTOOL
 			 // Empty text draws nothing.
 			 if (array.Length > 0)
 			 {
-				 int num4 = 0;
-				 int num5 = 0;
+				 int dx = 0;
+				 int dy = 0;
 				 SolidBrush solidBrush = new SolidBrush(sys.FontColor);
 				 Font font = new Font(sys.FontName, sys.FontSize, FontStyle.Regular, GraphicsUnit.Pixel);
 				 for (int i = 0; i < array.Length; i++)
@@ -61,10 +61,10 @@ namespace AVGTOOL
 						 if (array[i + 1] == 'n')
 						 {
 							 i++;
-							 num4 = 0;
+							 dx = 0;
 							 // Line height is the font size plus half of it, each truncated. Size
 							 // 20 gives 20 + 10 = 30 px.
-							 num5 += (int)font.Size + (int)(font.Size / 2.0);
+							 dy += (int)font.Size + (int)(font.Size / 2.0);
 						 }
 						 else if (array[i + 1] == '.' && i + 1 <= array.Length - 1)
 						 {
@@ -130,11 +130,11 @@ namespace AVGTOOL
 					 }
 					 else
 					 {
-						 g.DrawString(text2, font, solidBrush, (float)(num + num4), (float)(num2 + num5));
+						 g.DrawString(text2, font, solidBrush, (float)(x + dx), (float)(y + dy));
 						 // Each character is drawn on its own. The pen moves right by that
 						 // character's measured width without padding, so mixed widths stay tight.
 						 SizeF sizeF = TextRenderer.MeasureText(g, text2, font, new Size(0, 0), TextFormatFlags.NoPadding);
-						 num4 += (int)sizeF.Width;
+						 dx += (int)sizeF.Width;
 					 }
 				 }
 				 solidBrush.Dispose();
@@ -176,16 +176,16 @@ namespace AVGTOOL
 				 zoom_proportion = panel1.Size.Height / 600;
 				 // Computed in int before the cast, so it truncates. A 900 px panel gives 1200 ×
 				 // 900, and the 150-row text box becomes 225.
-				 double num = 800 * panel1.Size.Height / 600;
-				 double num2 = 600 * panel1.Size.Height / 600;
-				 MainpictureBox.Width = (int)num;
-				 MainpictureBox.Height = (int)num2;
+				 double width = 800 * panel1.Size.Height / 600;
+				 double height = 600 * panel1.Size.Height / 600;
+				 MainpictureBox.Width = (int)width;
+				 MainpictureBox.Height = (int)height;
 				 MainpictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
 				 MainpictureBox.BackgroundImageLayout = ImageLayout.Zoom;
-				 double num3 = 800 * panel1.Size.Height / 600;
-				 double num4 = 150 * panel1.Size.Height / 600;
-				 TextInput.Width = (int)num3;
-				 TextInput.Height = (int)num4;
+				 double textWidth = 800 * panel1.Size.Height / 600;
+				 double textHeight = 150 * panel1.Size.Height / 600;
+				 TextInput.Width = (int)textWidth;
+				 TextInput.Height = (int)textHeight;
 				 if (ms.TextPosition == 0)
 				 {
 					 TextInput.Top = 0;
@@ -248,16 +248,16 @@ namespace AVGTOOL
 		 private void toolStripButton2_Click(object sender, EventArgs e)
 		 {
 			 zoom_proportion = panel1.Size.Height / 600;
-			 double num = 800 * panel1.Size.Height / 600;
-			 double num2 = 600 * panel1.Size.Height / 600;
-			 MainpictureBox.Width = (int)num;
-			 MainpictureBox.Height = (int)num2;
+			 double width = 800 * panel1.Size.Height / 600;
+			 double height = 600 * panel1.Size.Height / 600;
+			 MainpictureBox.Width = (int)width;
+			 MainpictureBox.Height = (int)height;
 			 MainpictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
 			 MainpictureBox.BackgroundImageLayout = ImageLayout.Zoom;
-			 double num3 = 800 * panel1.Size.Height / 600;
-			 double num4 = 150 * panel1.Size.Height / 600;
-			 TextInput.Width = (int)num3;
-			 TextInput.Height = (int)num4;
+			 double textWidth = 800 * panel1.Size.Height / 600;
+			 double textHeight = 150 * panel1.Size.Height / 600;
+			 TextInput.Width = (int)textWidth;
+			 TextInput.Height = (int)textHeight;
 			 if (ms.TextPosition == 0)
 			 {
 				 TextInput.Top = 0;
@@ -288,16 +288,16 @@ namespace AVGTOOL
 			 if (zoom)
 			 {
 				 zoom_proportion = panel1.Size.Height / 600;
-				 double num = 800 * panel1.Size.Height / 600;
-				 double num2 = 600 * panel1.Size.Height / 600;
-				 MainpictureBox.Width = (int)num;
-				 MainpictureBox.Height = (int)num2;
+				 double width = 800 * panel1.Size.Height / 600;
+				 double height = 600 * panel1.Size.Height / 600;
+				 MainpictureBox.Width = (int)width;
+				 MainpictureBox.Height = (int)height;
 				 MainpictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
 				 MainpictureBox.BackgroundImageLayout = ImageLayout.Zoom;
-				 double num3 = 800 * panel1.Size.Height / 600;
-				 double num4 = 150 * panel1.Size.Height / 600;
-				 TextInput.Width = (int)num3;
-				 TextInput.Height = (int)num4;
+				 double textWidth = 800 * panel1.Size.Height / 600;
+				 double textHeight = 150 * panel1.Size.Height / 600;
+				 TextInput.Width = (int)textWidth;
+				 TextInput.Height = (int)textHeight;
 				 if (ms.TextPosition == 0)
 				 {
 					 TextInput.Top = 0;
@@ -693,7 +693,7 @@ namespace AVGTOOL
 		 /// listPanl, listEvent and listPanlBool are parallel. Every insert must hit all three at
 		 /// the same index, or the panels go out of step with the events.
 		 /// </summary>
-		 private void insertEvent(int num, Message msg)
+		 private void insertEvent(int index, Message msg)
 		 {
 			 if (!judgeNumMAX())
 			 {
@@ -701,7 +701,7 @@ namespace AVGTOOL
 			 }
 			 // -1 means nothing is selected, so the event is appended. selectEventPanl(-1) then
 			 // resets ms to a blank event rather than selecting the new row.
-			 if (num == -1)
+			 if (index == -1)
 			 {
 				 listPanl.Add(newEventPanel(msg));
 				 listEvent.Add((Message)DeepCopy(msg));
@@ -709,17 +709,17 @@ namespace AVGTOOL
 				 listPage[choosePage].List = (List<Message>)DeepCopy(listEvent);
 				 eventListPanel.Controls.Add(listPanl[listPanl.Count - 1]);
 				 updateEventListTop();
-				 selectEventPanl(num);
+				 selectEventPanl(index);
 			 }
 			 else
 			 {
-				 listPanl.Insert(num, newEventPanel(msg));
-				 listEvent.Insert(num, (Message)DeepCopy(msg));
-				 listPanlBool.Insert(num, false);
+				 listPanl.Insert(index, newEventPanel(msg));
+				 listEvent.Insert(index, (Message)DeepCopy(msg));
+				 listPanlBool.Insert(index, false);
 				 listPage[choosePage].List = (List<Message>)DeepCopy(listEvent);
-				 eventListPanel.Controls.Add(listPanl[num]);
+				 eventListPanel.Controls.Add(listPanl[index]);
 				 updateEventListTop();
-				 selectEventPanl(num);
+				 selectEventPanl(index);
 			 }
 			 setLabelText(MaintreeView.SelectedNode, 1);
 			 saved = false;

@@ -326,18 +326,18 @@ namespace AVGTOOL
                 return;
             }
 
-            int coo = 0;
+            int slot = 0;
             if (deskType == 1)
             {
-                coo = 0;
+                slot = 0;
             }
             else if (deskType == 2)
             {
-                coo = 1;
+                slot = 1;
             }
             else if (deskType == 3)
             {
-                coo = 2;
+                slot = 2;
             }
 
             Message ms2 = new Message();
@@ -351,27 +351,27 @@ namespace AVGTOOL
                 ms2 = listEvent[listEvent.Count - 1];
             }
 
-            if (ms2.sgFigurePic[coo] == "")
+            if (ms2.sgFigurePic[slot] == "")
             {
                 return;
             }
 
-            ms.sgFigurePic[coo] = ms2.sgFigurePic[coo];
-            ms.Mirror[coo] = ms2.Mirror[coo];
+            ms.sgFigurePic[slot] = ms2.sgFigurePic[slot];
+            ms.Mirror[slot] = ms2.Mirror[slot];
             // An inherited figure always has fade turned off.
-            ms.FigureFade[coo] = false;
-            ms.Opacity[coo] = ms2.Opacity[coo];
+            ms.FigureFade[slot] = false;
+            ms.Opacity[slot] = ms2.Opacity[slot];
 
-            FigureImage[coo] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[coo]);
+            FigureImage[slot] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[slot]);
 
-            if (ms.Mirror[coo] && FigureImage[coo] != null)
+            if (ms.Mirror[slot] && FigureImage[slot] != null)
             {
-                FigureImage[coo].RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipX);
+                FigureImage[slot].RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipX);
             }
 
-            if (ms.Opacity[coo])
+            if (ms.Opacity[slot])
             {
-                FigureImage[coo] = ImageTransSet(0.6f, FigureImage[coo]);
+                FigureImage[slot] = ImageTransSet(0.6f, FigureImage[slot]);
             }
 
             MainpictureBox.Refresh();
@@ -508,41 +508,41 @@ namespace AVGTOOL
 
         private void 立绘半透明ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            int coo = 0;
+            int slot = 0;
             if (deskType == 1)
             {
-                coo = 0;
+                slot = 0;
             }
             else if (deskType == 2)
             {
-                coo = 1;
+                slot = 1;
             }
             else if (deskType == 3)
             {
-                coo = 2;
+                slot = 2;
             }
 
-            if (ms.sgFigurePic[coo] == "")
+            if (ms.sgFigurePic[slot] == "")
             {
                 return;
             }
 
-            ms.sgFigurePic[coo] = ms.sgFigurePic[coo];
+            ms.sgFigurePic[slot] = ms.sgFigurePic[slot];
             // Opacity toggles each time the item is clicked.
-            ms.Opacity[coo] = !ms.Opacity[coo];
+            ms.Opacity[slot] = !ms.Opacity[slot];
 
             // The image is reloaded from disk so that switching opacity off drops the earlier
             // alpha reduction.
-            FigureImage[coo] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[coo]);
+            FigureImage[slot] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[slot]);
 
-            if (ms.Mirror[coo] && FigureImage[coo] != null)
+            if (ms.Mirror[slot] && FigureImage[slot] != null)
             {
-                FigureImage[coo].RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipX);
+                FigureImage[slot].RotateFlip(System.Drawing.RotateFlipType.RotateNoneFlipX);
             }
 
-            if (ms.Opacity[coo])
+            if (ms.Opacity[slot])
             {
-                FigureImage[coo] = ImageTransSet(0.6f, FigureImage[coo]);
+                FigureImage[slot] = ImageTransSet(0.6f, FigureImage[slot]);
             }
 
             MainpictureBox.Refresh();
@@ -553,7 +553,7 @@ namespace AVGTOOL
                 {
                     // Field code 11, with the slot passed as the second argument, updates opacity
                     // across a multi-selection.
-                    editEventAll(11, coo);
+                    editEventAll(11, slot);
                 }
                 else
                 {

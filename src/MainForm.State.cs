@@ -162,43 +162,43 @@ namespace AVGTOOL
 
         private void 立绘镜像ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            int coo = deskSlot();
-            if (ms.sgFigurePic[coo] == "")
+            int slot = deskSlot();
+            if (ms.sgFigurePic[slot] == "")
             {
                 return;
             }
-            ms.Mirror[coo] = !ms.Mirror[coo];
-            FigureImage[coo] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[coo]);
-            if (ms.Mirror[coo] && FigureImage[coo] != null)
+            ms.Mirror[slot] = !ms.Mirror[slot];
+            FigureImage[slot] = load_image(path + "\\Graphics\\Figure\\" + ms.sgFigurePic[slot]);
+            if (ms.Mirror[slot] && FigureImage[slot] != null)
             {
-                FigureImage[coo].RotateFlip(RotateFlipType.RotateNoneFlipX);
+                FigureImage[slot].RotateFlip(RotateFlipType.RotateNoneFlipX);
             }
-            if (ms.Opacity[coo])
+            if (ms.Opacity[slot])
             {
-                FigureImage[coo] = ImageTransSet(0.6f, FigureImage[coo]);
+                FigureImage[slot] = ImageTransSet(0.6f, FigureImage[slot]);
             }
             MainpictureBox.Refresh();
-            storeFigure(12, coo);
+            storeFigure(12, slot);
         }
 
         private void 立绘淡入淡出ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            int coo = deskSlot();
-            if (ms.sgFigurePic[coo] == "")
+            int slot = deskSlot();
+            if (ms.sgFigurePic[slot] == "")
             {
                 return;
             }
-            ms.FigureFade[coo] = !ms.FigureFade[coo];
-            storeFigure(10, coo);
+            ms.FigureFade[slot] = !ms.FigureFade[slot];
+            storeFigure(10, slot);
         }
 
         private void 删除立绘ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            int coo = deskSlot();
-            ms.sgFigurePic[coo] = "";
-            FigureImage[coo] = null;
+            int slot = deskSlot();
+            ms.sgFigurePic[slot] = "";
+            FigureImage[slot] = null;
             MainpictureBox.Refresh();
-            storeFigure(3 + coo, 0);
+            storeFigure(3 + slot, 0);
         }
 
         private void TQcomboBox1_SelectedIndexChanged(object sender, EventArgs e)
