@@ -53,13 +53,13 @@ namespace AVGTOOL
             // is selected, both ends included. With nothing flagged, the anchor is entry 0.
             if (eventListPanel.select)
             {
-                int select1 = 0;
+                int anchor = 0;
                 //获取选中坐标
                 for (int i = 0; i < listPanl.Count; i++)
                 {
                     if (listPanlBool[i] == true)
                     {
-                        select1 = i;
+                        anchor = i;
                         break;
                     }
                 }
@@ -84,25 +84,25 @@ namespace AVGTOOL
                         // Anchor 2, click 5 adds 2,3,4,5. Anchor 5, click 2 walks upward and adds
                         // 5,4,3,2. A click on the anchor itself takes this second branch and adds
                         // only the anchor.
-                        if (i - select1 > 0)
+                        if (i - anchor > 0)
                         {
-                            for (int j = 0; j <= i - select1; j++)
+                            for (int j = 0; j <= i - anchor; j++)
                             {
-                                listPanlBool[select1 + j] = true;
-                                selectListNum.Add(select1 + j);
-                                if (listPanlBool[select1 + j])
+                                listPanlBool[anchor + j] = true;
+                                selectListNum.Add(anchor + j);
+                                if (listPanlBool[anchor + j])
                                 {
-                                    listPanl[select1 + j].BackColor = colorEvent3;
+                                    listPanl[anchor + j].BackColor = colorEvent3;
                                 }
                                 else
                                 {
-                                    if ((select1 + j) % 2 == 0)
+                                    if ((anchor + j) % 2 == 0)
                                     {
-                                        listPanl[select1 + j].BackColor = colorEvent1;
+                                        listPanl[anchor + j].BackColor = colorEvent1;
                                     }
                                     else
                                     {
-                                        listPanl[select1 + j].BackColor = colorEvent2;
+                                        listPanl[anchor + j].BackColor = colorEvent2;
                                     }
                                 }
                             }
@@ -110,23 +110,23 @@ namespace AVGTOOL
                         }
                         else
                         {
-                            for (int j = 0; j <= select1 - i; j++)
+                            for (int j = 0; j <= anchor - i; j++)
                             {
-                                listPanlBool[select1 - j] = true;
-                                selectListNum.Add(select1 - j);
-                                if (listPanlBool[select1 - j])
+                                listPanlBool[anchor - j] = true;
+                                selectListNum.Add(anchor - j);
+                                if (listPanlBool[anchor - j])
                                 {
-                                    listPanl[select1 - j].BackColor = colorEvent3;
+                                    listPanl[anchor - j].BackColor = colorEvent3;
                                 }
                                 else
                                 {
-                                    if ((select1 - j) % 2 == 0)
+                                    if ((anchor - j) % 2 == 0)
                                     {
-                                        listPanl[select1 - j].BackColor = colorEvent1;
+                                        listPanl[anchor - j].BackColor = colorEvent1;
                                     }
                                     else
                                     {
-                                        listPanl[select1 - j].BackColor = colorEvent2;
+                                        listPanl[anchor - j].BackColor = colorEvent2;
                                     }
                                 }
                             }
@@ -820,24 +820,24 @@ namespace AVGTOOL
             string label = ls.sgText;
             // Line breaks are stored as the two characters backslash and n. Text "a\nb\nc" shows
             // as "a", a new line, "b...". Two lines show in full.
-            string[] laS = label.Split(new string[] { "\\n" }, StringSplitOptions.None);
-            string laR = "";//停留剧情
-            for (int i = 0; i < laS.Length; i++)
+            string[] lines = label.Split(new string[] { "\\n" }, StringSplitOptions.None);
+            string shownText = "";//停留剧情
+            for (int i = 0; i < lines.Length; i++)
             {
-                if (laS.Length > 2 && i >= 1)
+                if (lines.Length > 2 && i >= 1)
                 {
-                    laR += (laS[i] + "...");
+                    shownText += (lines[i] + "...");
                     break;
                 }
-                laR += (laS[i] + "\n");
+                shownText += (lines[i] + "\n");
             }//获取所需的剧情语句
-            string laK = setEventText(ls);//获取相应的操控提示
+            string tags = setEventText(ls);//获取相应的操控提示
             // Positional order: figures 0-2, backgrounds 0-2, name, text, tags.
             string[] sAll = new string[] { ls.sgFigurePic[0], ls.sgFigurePic[1], ls.sgFigurePic[2],
             ls.sgBackgroundPic[0], ls.sgBackgroundPic[1], ls.sgBackgroundPic[2],
             ls.Name,
-            laR,
-            laK};
+            shownText,
+            tags};
             eventPanel ep = new eventPanel(sAll,ls.Mirror);//添加新的事件块
             ep.MouseDown += new MouseEventHandler(eventPanlClick);
             return ep;//返回当前事件块
